@@ -48,8 +48,7 @@ public class BossCore : MonoBehaviour{
         int lastPhase = 0;
         int attackNo = 0;
 
-        // The first pass always plays PhaseChangeAttack because lastPhase starts at 0; the fixed
-        // 5-second wait does not use attackDelay.
+        // The first pass always plays PhaseChangeAttack because lastPhase starts at 0.
         while(currentHealth > 0){
             if(lastPhase == currentPhase){
                 attackNo = ChooseAttack();
@@ -60,7 +59,7 @@ public class BossCore : MonoBehaviour{
       
             animator.SetTrigger(attackSubstates[attackNo]);
             lastAttackIndex = attackNo;
-            yield return new WaitForSeconds(5f);
+            yield return new WaitForSeconds(attackDelay);
         }
     }
 
