@@ -163,7 +163,7 @@ public class DefenderEvents : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves the boss to position 2 only; EnemyType is set but spawnEnemy is not started here.
+    /// Moves the boss to position 2, then starts spawnEnemy with the chosen EnemyType.
     /// </summary>
     IEnumerator startSpawnEnemies(){
         int positionNum = 2;
@@ -171,6 +171,7 @@ public class DefenderEvents : MonoBehaviour
             yield return StartCoroutine(moveBoss(bossPositions[positionNum]));
             currentPosition = positionNum;
         }
+        StartCoroutine(spawnEnemy());
         stompCheck = null;
     }
 
