@@ -390,18 +390,19 @@ public class StarshipDefenderAttacks : MonoBehaviour
 			}
 			else if (isEnemyDrop)
 			{
+				if (randomEnemyCount == true)
+					enemiesPerAttack = Random.Range(1, 5);
 				// Initialize arrays with the specified size equal to enemies per attack
 				enemiesToSpawn = new GameObject[enemiesPerAttack];
 				enemyTransforms = new Transform[enemiesPerAttack];
 
 				if (spawnableEnemies != null)
 				{
-					if (randomEnemyCount == true)
-						enemiesPerAttack = Random.Range(1, 5);
 					// Populate the sequential list of enemies to spawn with some of the enemies in the spawnable enemies list
 					for (int i = 0; i < enemiesPerAttack; i++)
 					{
 						enemiesToSpawn[i] = spawnableEnemies[Random.Range(0, spawnableEnemies.Count)];
+						enemyTransforms[i] = new GameObject("Enemy Drop Point " + i).transform;
 						enemyTransforms[i].position = new Vector3((0.25f + (i * 0.5f)), 0.8f, 0f);
 					}
 
