@@ -276,19 +276,19 @@ public class StardustDestroyerAttacks : MonoBehaviour
 			// Add players to the list of targetable players
 			if(GameObject.FindGameObjectWithTag("p1"))
 			{
-				targetablePlayers.Add(GameObject.FindGameObjectWithTag("p1").GetComponent<PlayerController>());
+				targetablePlayers.Add(GameObject.FindGameObjectWithTag("p1").GetComponentInChildren<PlayerController>());
 			}
             if (GameObject.FindGameObjectWithTag("p2"))
             {
-				targetablePlayers.Add(GameObject.FindGameObjectWithTag("p2").GetComponent<PlayerController>());
+				targetablePlayers.Add(GameObject.FindGameObjectWithTag("p2").GetComponentInChildren<PlayerController>());
 			}
             if (GameObject.FindGameObjectWithTag("p3"))
             {
-				targetablePlayers.Add (GameObject.FindGameObjectWithTag("p3").GetComponent<PlayerController>());
+				targetablePlayers.Add (GameObject.FindGameObjectWithTag("p3").GetComponentInChildren<PlayerController>());
 			}
             if (GameObject.FindGameObjectWithTag("p4"))
             {
-				targetablePlayers.Add (GameObject.FindGameObjectWithTag("p4").GetComponent<PlayerController>());
+				targetablePlayers.Add (GameObject.FindGameObjectWithTag("p4").GetComponentInChildren<PlayerController>());
 			}
 
 			// Pick a player to target from the targetable players
