@@ -1,0 +1,187 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class BossesTests
+{
+    public BossesTests() => EngineHost.Reset();
+
+    static readonly string[] Attacks = { "HitAndRun", "BigStomp", "LittleStomp", "ObjectDrop", "SpawnEnemies", "SpawnTurret" };
+
+    static GameObject Prefab(string name, params System.Type[] parts) => EngineHost.BuildPrefab(() => new GameObject(name, parts));
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.AddComponent<T>();
+    }
+
+    // The Starship Defender as its scene holds it: BossCore (phases of indices into Attacks, LittleStomp on each
+    // phase change), DefenderEvents for its clips' events, a hitbox and the exit volume.
+    static BossCore Boss(int health, float delay, params int[][] phases)
+    {
+        var car = Prefab("Car", typeof(CarBehavior));
+        car.GetComponent<CarBehavior>().carDestroyTime = 0.5f;
+        var enemies = new[] { Prefab("Ball"), Prefab("Turret") };
+        BossCore core = null;
+        EngineHost.Build(() =>
+        {
+            var boss = new GameObject("Starship Defender");
+            boss.transform.position = new Vector3(-1.41f, 1, 0);
+            core = boss.AddComponent<BossCore>();
+            core.animator = boss.AddComponent<Animator>();
+            core.attackSubstates = Attacks;
+            core.totalHealth = health;
+            core.attackDelay = delay;
+            core.PhaseChangeAttack = 2;
+            core.phaseAttacks = phases.Select(p => new AttackPhase { attackIndices = p.ToList() }).ToArray();
+            core.load = new GameObject("Boss Exit").AddComponent<LoadingVolume>();
+            var hitbox = Child<BossHitbox>(boss, "Hitbox");
+            hitbox.core = core;
+            hitbox.tag = "Enemy";
+            hitbox.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+
+            var events = boss.AddComponent<DefenderEvents>();
+            events.animator = core.animator;
+            events.moveDuration = 0.2f;
+            events.leftCarSpawner = new GameObject("Left Spawner");
+            events.rightCarSpawner = new GameObject("Right Spawner");
+            events.normalCar = car;
+            events.leftSideWarning = Child<RawImage>(boss, "Left Warning");
+            events.rightSideWarning = Child<RawImage>(boss, "Right Warning");
+            events.leftSideWarning.gameObject.SetActive(false);
+            events.rightSideWarning.gameObject.SetActive(false);
+            events.numOfFlash = 2;
+            events.flashLength = 0.1f;
+            events.enemyTypes = enemies;
+            events.enemySpawnPoint = new GameObject("Enemy Spawn").transform;
+            events.EnemyCount = 2;
+        });
+        return core;
+    }
+
+    // A bullet of that damage fired into the boss's hitbox; it hits on the next frame.
+    static void Shoot(BossCore core, int damage)
+    {
+        var bullet = new GameObject("Bullet");
+        bullet.transform.position = core.GetComponentInChildren<BossHitbox>().transform.position;
+        bullet.AddComponent<SphereCollider>().isTrigger = true;
+        bullet.AddComponent<Rigidbody>().useGravity = false;
+        bullet.AddComponent<MeshRenderer>();
+        var behavior = bullet.AddComponent<BulletBehavior>();
+        behavior.bulletType = ScriptableObject.CreateInstance<Bullet>();
+        behavior.bulletType.bulletDamage = damage;
+        behavior.SWPS = ScriptableObject.CreateInstance<SpecialWeaponPointsScriptable>();
+        EngineHost.Step();
+    }
+
+    [Fact]
+    public void BossCore_NoRepeatUnlessAlone_AndPhaseThresholds()
+    {
+        var core = Boss(90, 0.1f, new[] { 2, 0 }, new[] { 3 }, new[] { 4, 5 });
+        var played = core.animator.Triggers;
+        EngineHost.Steps(50);
+        Assert.True(played.Count >= 8);
+        Assert.All(played, (t, i) => Assert.Equal(i % 2 == 0 ? "LittleStomp" : "HitAndRun", t));
+
+        Shoot(core, 30);
+        played.Clear();
+        EngineHost.Steps(30);
+        Assert.Equal("LittleStomp", played[0]);
+        Assert.All(played.Skip(1), t => Assert.Equal("ObjectDrop", t));
+
+        Shoot(core, 29);
+        played.Clear();
+        EngineHost.Steps(30);
+        Assert.All(played, t => Assert.Equal("ObjectDrop", t));
+
+        Shoot(core, 1);
+        played.Clear();
+        EngineHost.Steps(50);
+        Assert.Equal("LittleStomp", played[0]);
+        Assert.All(played.Skip(1), t => Assert.Contains(t, new[] { "SpawnEnemies", "SpawnTurret" }));
+        Assert.All(played.Skip(2), (t, i) => Assert.NotEqual(played[i + 1], t));
+    }
+
+    [Fact]
+    public void B2_DefenderEvents()
+    {
+        var core = Boss(100, 5, new[] { 0, 1, 2, 3, 4, 5 });
+        var events = core.GetComponent<DefenderEvents>();
+        var played = core.animator.Triggers;
+        var boss = core.transform;
+        EngineHost.Step();
+        Assert.Equal("LittleStomp", played.Single());
+        events.LittleStompStart();
+        events.BigStompStart();
+        EngineHost.Steps(12);
+        Assert.Contains(boss.position.x, new[] { -4.1f, 0.96f });
+        events.BigStompStart();
+        EngineHost.Steps(12);
+        Assert.Equal(-1.41f, boss.position.x);
+        Assert.Equal(new[] { "TriggerLittleStomp", "TriggerBigStomp" }, played.Skip(1));
+
+        events.HitAndRunStart();
+        var warning = new[] { events.leftSideWarning, events.rightSideWarning }.Single(w => w.gameObject.activeSelf);
+        Assert.Equal(Color.red, warning.color);
+        EngineHost.Steps(6);
+        Assert.Equal(Color.clear, warning.color);
+        EngineHost.Steps(24);
+        Assert.Null(Object.FindFirstObjectByType<CarBehavior>());
+        EngineHost.Steps(5);
+        Assert.False(warning.gameObject.activeSelf);
+        var car = Object.FindFirstObjectByType<CarBehavior>();
+        bool left = warning == events.leftSideWarning;
+        Assert.Same((left ? events.leftCarSpawner : events.rightCarSpawner).transform, car.transform.parent);
+        Assert.Equal(left ? 15 : -15, car.speed);
+        float x = car.transform.position.x;
+        EngineHost.Step();
+        Assert.Equal(x + car.speed * 0.02f, car.transform.position.x, 0.001f);
+        EngineHost.Steps(26);
+        Assert.True(car == null);
+
+        events.SpawnEnemiesStart();
+        EngineHost.Steps(12);
+        Assert.Equal(0.96f, boss.position.x);
+        Assert.Equal(new[] { "Ball(Clone)" }, events.enemySpawnPoint.Cast<Transform>().Select(e => e.name));
+        EngineHost.Steps(38);
+        Assert.Equal(2, events.enemySpawnPoint.childCount);
+
+        events.StartObjectDrop();
+        EngineHost.Steps(12);
+        Assert.Contains(boss.position.x, new[] { -4.1f, -1.41f });
+        events.SpawnTurretStart();
+        EngineHost.Steps(12);
+        Assert.Equal(0.96f, boss.position.x);
+        Assert.Equal("Turret(Clone)", events.enemySpawnPoint.GetChild(2).name);
+    }
+
+    [Fact]
+    public void B3_DropCar()
+    {
+        ObjectDropCarClear car = null;
+        EngineHost.Build(() =>
+        {
+            var go = new GameObject("Drop Car", typeof(Rigidbody));
+            car = go.AddComponent<ObjectDropCarClear>();
+        });
+        EngineHost.Step();
+        for (int use = 0; use < 2; use++)
+        {
+            car.gameObject.SetActive(true);
+            car.GetComponent<Rigidbody>().useGravity = true;
+            car.startWait();
+            float x = car.transform.position.x;
+            EngineHost.Steps(24);
+            Assert.Equal(x, car.transform.position.x);
+            EngineHost.Steps(205);
+            Assert.False(car.gameObject.activeSelf);
+            Assert.False(car.GetComponent<Rigidbody>().useGravity);
+            Assert.Equal(x + 8, car.transform.position.x, 0.1f);
+            Assert.Equal(4, car.carDestroyTime);
+        }
+    }
+}
