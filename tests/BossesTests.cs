@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Attack = StarshipDefenderAttacks.Attacks;
 
 public class BossesTests
 {
@@ -77,6 +78,47 @@ public class BossesTests
         behavior.SWPS = ScriptableObject.CreateInstance<SpecialWeaponPointsScriptable>();
         EngineHost.Step();
     }
+
+    // The scrapped Starship Defender script: each wait and attack takes 0.1 s.
+    static StarshipDefenderAttacks Starship(StarshipDefenderAttacks.BossPhases phase)
+    {
+        var car = Prefab("Car", typeof(Rigidbody));
+        var crate = Prefab("Crate", typeof(Rigidbody));
+        var ball = Prefab("Ball");
+        StarshipDefenderAttacks boss = null;
+        EngineHost.Build(() =>
+        {
+            boss = new GameObject("Starship Defender").AddComponent<StarshipDefenderAttacks>();
+            boss.currentPhase = phase;
+            boss.waitTime = 0.1f;
+            boss.uiTimeUp = 0.1f;
+            boss.carVelocity = 20;
+            boss.normalCar = car;
+            boss.leftCarSpawner = new GameObject("Left Spawner");
+            boss.rightCarSpawner = new GameObject("Right Spawner");
+            boss.leftSideWarning = Child<Image>(boss.gameObject, "Left Warning");
+            boss.rightSideWarning = Child<Image>(boss.gameObject, "Right Warning");
+            boss.objectsToDrop = new List<GameObject> { crate };
+            boss.spawnLocations = new List<Transform> { new GameObject("Drop A").transform, new GameObject("Drop B").transform };
+            boss.spawnableEnemies = new List<GameObject> { ball };
+        });
+        return boss;
+    }
+
+    // Runs the frames and gives every attack the boss was in.
+    static StarshipDefenderAttacks.Attacks[] Attacking(StarshipDefenderAttacks boss, int frames, System.Action each = null)
+    {
+        var seen = new HashSet<StarshipDefenderAttacks.Attacks>();
+        for (int i = 0; i < frames; i++)
+        {
+            EngineHost.Step();
+            seen.Add(boss.currentAttack);
+            each?.Invoke();
+        }
+        return seen.OrderBy(a => a).ToArray();
+    }
+
+    static GameObject[] All(string name) => Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ToArray();
 
     [Fact]
     public void BossCore_NoRepeatUnlessAlone_AndPhaseThresholds()
@@ -183,5 +225,64 @@ public class BossesTests
             Assert.Equal(x + 8, car.transform.position.x, 0.1f);
             Assert.Equal(4, car.carDestroyTime);
         }
+    }
+
+    [Fact]
+    public void B4_StarshipDefender()
+    {
+        var boss = Starship(StarshipDefenderAttacks.BossPhases.PhaseOne);
+        var logs = new List<string>();
+        Application.logMessageReceived += (m, s, t) => logs.Add(m);
+        bool warned = false;
+        var seen = Attacking(boss, 300, () => warned |= boss.leftSideWarning.color == Color.red || boss.rightSideWarning.color == Color.red);
+        Assert.Equal(new[] { Attack.Idle, Attack.MiniStomp, Attack.HitandRun, Attack.DropEnemies }, seen);
+        Assert.True(warned);
+        var cars = All("Car(Clone)");
+        Assert.NotEmpty(cars);
+        Assert.All(cars, c => Assert.Equal(c.transform.parent.name == "Left Spawner" ? 20 : -20, c.GetComponent<Rigidbody>().velocity.x));
+        var crates = All("Crate(Clone)");
+        Assert.Equal(2 * logs.Count(m => m == "EnemyDrop"), crates.Length);
+        Assert.All(crates, c => Assert.True(c.transform.parent == null && c.GetComponent<Rigidbody>().useGravity));
+        Assert.Empty(All("Ball(Clone)"));
+
+        foreach (var (attack, log) in new[] { (Attack.Clear, "Clear called"), (Attack.BigStomp, "Big Stomp Called") })
+        {
+            EngineHost.Steps(30);
+            boss.currentAttack = attack;
+            boss.secondsLeftToWait = 0.1f;
+            logs.Clear();
+            EngineHost.Steps(6);
+            Assert.Equal(log, logs.Single());
+            Assert.Equal(Attack.Idle, boss.currentAttack);
+        }
+    }
+
+    [Fact]
+    public void Starship_PhaseRanges_AndEnemyDrop()
+    {
+        var boss = Starship(StarshipDefenderAttacks.BossPhases.PhaseTwo);
+        Assert.Equal(new[] { Attack.Idle, Attack.HitandRun, Attack.DropEnemies, Attack.Turret }, Attacking(boss, 300));
+        Assert.NotEmpty(All("Crate(Clone)"));
+        Assert.Empty(All("Ball(Clone)"));
+
+        var errors = new List<string>();
+        Application.logMessageReceived += (m, s, t) => { if (t != LogType.Log) errors.Add(m); };
+        boss.currentPhase = StarshipDefenderAttacks.BossPhases.PhaseThree;
+        boss.randomEnemyCount = true;
+        var counts = new HashSet<int>();
+        int balls = 0;
+        var seen = Attacking(boss, 600, () =>
+        {
+            var now = All("Ball(Clone)");
+            if (now.Length == balls) return;
+            counts.Add(now.Length - balls);
+            Assert.Equal(boss.enemiesPerAttack, now.Length - balls);
+            for (int i = 0; i < now.Length - balls; i++)
+                Assert.Equal(new Vector3(0.25f + i * 0.5f, 0.8f, 0), now[balls + i].transform.position);
+            balls = now.Length;
+        });
+        Assert.Equal(new[] { Attack.Idle, Attack.MiniStomp, Attack.HitandRun, Attack.DropEnemies }, seen);
+        Assert.Equal(new[] { 1, 2, 3, 4 }, counts.OrderBy(c => c));
+        Assert.Empty(errors);
     }
 }
