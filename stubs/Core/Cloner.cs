@@ -26,7 +26,7 @@ namespace UnityEngine
                 return copy;
             }
             var sourceRoot = original as GameObject ?? ((Component)original).gameObject;
-            SceneData scene = Loop.prefabBuilding > 0 ? null : parent != null ? parent.gameObject.sceneData : SceneManager.activeScene;
+            SceneData scene = parent != null && Loop.prefabBuilding == 0 ? parent.gameObject.sceneData : Loop.CurrentTargetScene();
             var map = new Dictionary<object, object>();
             var root = CopyObject(sourceRoot, scene, map);
             root.name = sourceRoot.name + "(Clone)";
@@ -35,10 +35,8 @@ namespace UnityEngine
             if (parent != null) root.transform.SetParent(parent, false);
             if (position.HasValue) root.transform.position = position.Value;
             if (rotation.HasValue) root.transform.rotation = rotation.Value;
-            if (scene != null)
-                foreach (var g in root.Subtree().ToList())
-                    foreach (var c in g.components.ToList())
-                        if (g.activeInHierarchy) Loop.Wake(c, false);
+            foreach (var g in root.Subtree().ToList())
+                foreach (var c in g.components.ToList()) Loop.Added(c);
             return original is GameObject ? root : (Object)map[original];
         }
 
