@@ -92,16 +92,11 @@ public class WeaponBehavior : MonoBehaviour
 
         //After the player reaches the value to reload, this checks if the player is reloading if so starts timer down and after a certain time reloads gun.
         if(isReloading){
-            // The timer is reduced twice per frame, so reloading takes about half of reloadTime in
-            // real time.
             currentTime -= Time.deltaTime;
             if(currentTime <= 0){
                 // Refills the magazine and resets the timer for the next reload.
                 ammoCount = weaponType.ammoAmount;
                 currentTime = weaponType.reloadTime;
-            }
-            if(currentTime > 0){
-                currentTime -= Time.deltaTime;
             }
         }
 
