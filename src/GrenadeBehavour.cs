@@ -83,7 +83,7 @@ public class GrenadeBehavour : MonoBehaviour
         //Making the velocity of the grenade 0. Stopping the grenade for blowing up.
         rb.velocity = Vector3.zero;
         //Destroying the grenade object
-        Destroy(gameObject);
+        Destroy(gameObject, grenadeDeadTime);
         //Calling the Grenade's VFX.
         GrenadeVFX();
     }

@@ -320,24 +320,21 @@ public class WeaponsTests
         Assert.Equal(1, OneShots(special, "Grenade Blast"));
     }
 
-    // The game's own grenade turns its blast sphere on in the frame it is removed, so no physics step meets it;
-    // here the prefab's sphere is on from the start, so a grenade dropped at the hand deals damage / distance.
     [Fact]
     public void W7_GrenadeDamageFallsWithDistance()
     {
         var body = Level<PlayerGrenade>("Untagged");
-        var grenade = body.GetComponent<PlayerGrenade>().grenade;
-        grenade.grenadePrefab.GetComponent<GrenadeBehavour>().SphereCollider.enabled = true;
-        grenade.throwForce = 0;
-        var near = Enemy(-0.55f, 0.5f, Attack.NONE, ("health", 30f));
-        var far = Enemy(0.5f, 0.5f, Attack.NONE, ("health", 30f));
+        body.GetComponent<PlayerGrenade>().grenade.throwForce = 0;
         Special(body);
+        float x = GameObject.Find("Grenade(Clone)").transform.position.x;
+        var near = Enemy(x + 1, 0.5f, Attack.NONE, ("health", 30f));
+        var far = Enemy(x + 2.3f, 0.5f, Attack.NONE, ("health", 30f));
+        EngineHost.Steps(145);
+        Assert.True(near != null && far != null);
+        Assert.True(Until(() => GameObject.Find("Grenade(Clone)") == null, 20));
         Assert.True(near == null && far != null);
         Assert.Equal(10, manager.GetScoreByIndex(0));
-        EngineHost.Steps(145);
-        Assert.NotNull(GameObject.Find("Grenade(Clone)"));
-        EngineHost.Steps(8);
-        Assert.Null(GameObject.Find("Grenade(Clone)"));
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip?.name == "SFX_Enemy_Hurt_OneShot");
         Assert.NotNull(GameObject.Find("Grenade Blast(Clone)"));
     }
 
