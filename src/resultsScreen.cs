@@ -126,8 +126,7 @@ public class resultsScreen : MonoBehaviour
 
     public void endLevel()
     {
-        // The parts are not zero-padded: 1 minute, 5 seconds and 30 ms shows as "Time: 1:5.30".
-        currentTimeText.text = "Time: " + time.Minutes.ToString() + ":" + time.Seconds.ToString() + "." + time.Milliseconds.ToString();
+        currentTimeText.text = "Time: " + time.Minutes.ToString() + ":" + time.Seconds.ToString("00") + "." + time.Milliseconds.ToString("000");
         
         // A row's text is left unchanged when that player's score is negative.
         if (playerManager.GetScoreByIndex(0) >= 0)
@@ -186,6 +185,7 @@ public class resultsScreen : MonoBehaviour
 
     public void nextscene()
     {
+        StartCoroutine(nextScene());
     }
 
     IEnumerator nextScene()
