@@ -55,7 +55,7 @@ public class cutscene : MonoBehaviour
 
     public void Loadscene(string sceneID)
     {
-
+        loadingscript.Loadscene(sceneID);
     }
     
     void Update()
