@@ -33,8 +33,8 @@ public class LevelLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits transitionTime twice (2 seconds at the default of 1) before triggering "end";
-    /// levelIndex is not read.
+    /// Waits transitionTime twice (2 seconds at the default of 1) before triggering "end" and
+    /// loading levelIndex.
     /// </summary>
     IEnumerator LoadLevel(int levelIndex){
 
@@ -44,5 +44,6 @@ public class LevelLoader : MonoBehaviour
         yield return new WaitForSeconds(transitionTime);
 
         transition.SetTrigger("end");
+        SceneManager.LoadScene(levelIndex);
     }
 }
