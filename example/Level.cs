@@ -11,7 +11,7 @@ using UnityEngine.Video;
 /// </summary>
 public static class Level
 {
-    public static LoadingVolume End(string nextScene, Vector3 at, bool cutscene, float clipSeconds = 12.5f)
+    public static LoadingVolume End(string nextScene, Vector3 at, bool cutscene)
     {
         var volume = new GameObject("LoadingVolume");
         volume.transform.position = at;
@@ -50,13 +50,12 @@ public static class Level
         results.videoscreen.SetActive(false);
 
         var video = Child(volume, "Cutscene").AddComponent<cutscene>();
-        video.LoadingScreen = loading.LoadingScreen;
         video.loadingscript = loading;
         video.resultsScreen = results;
         video.BG = results.blacktransition;
         video.video = video.gameObject.AddComponent<VideoPlayer>();
         video.videoscene = results.videoscreen;
-        video.cutscene1 = new VideoClip("Level Cutscene", clipSeconds);
+        video.cutscene1 = new VideoClip("Level Cutscene", 12.5);
         results.cutscene = video;
 
         new GameObject("Camera Brain").AddComponent<Camera>();
