@@ -85,6 +85,7 @@ public class LevelFlowTests
         {
             EngineHost.Reset();
             var results = Results(Level1(true, -2));
+            // One long frame: the level has lasted 65.03 s when the player spawns into its end.
             Time.timeScale = 3250.51f;
             EngineHost.Step();
             Time.timeScale = 1;
