@@ -379,8 +379,9 @@ public class LevelFlowTests
         EngineHost.Step();
         Assert.Equal(new[] { 0f, 1 }, mixer.SnapshotWeights);
         Assert.Contains("SFX_Water_Splash_Oneshot", AudioManager.Instance.sfxSource.OneShots.Select(c => c.name));
-        EngineHost.Run(2.1f);
-        Walk(KeyCode.LeftArrow, () => players.GetPlayerByIndex(1).GetComponentInChildren<PlayerController>().dead);
+        var drowning = players.GetPlayerByIndex(1).GetComponentInChildren<PlayerController>();
+        EngineHost.RunUntil(() => !drowning.GetComponent<LivePlayerData>().invincible, 5);
+        Walk(KeyCode.LeftArrow, () => drowning.dead);
         Assert.Contains("player has died in water... players left in water trigger: 1", log);
         Assert.Equal(new[] { 0f, 1 }, mixer.SnapshotWeights);
         Walk(KeyCode.D, () => log.Contains("player left the water! players left in water trigger: 0"));
