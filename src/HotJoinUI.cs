@@ -150,8 +150,6 @@ public class HotJoinUI : MonoBehaviour
 
     private void CheckForPlayerJoining()
     {
-        // The index is not adjusted after RemoveAt, so the next entry shifts into i and is skipped
-        // this frame; it is picked up on the next frame.
         for(int i  = 0; i < inactivePlayers.Count; i++)
         {
             //Find player input amongst the inactive players list and check if it aligns with any of that players given inputs
@@ -181,24 +179,19 @@ public class HotJoinUI : MonoBehaviour
 
 
                 //remove player from inactive player list
-                inactivePlayers.RemoveAt(i);
+                inactivePlayers.RemoveAt(i--);
             }
         }
     }
 
     private void ClassSelect()
     {
-        // Both branches that call RemoveAt leave i unchanged, so the following joiner is skipped
-        // for one frame.
         for (int i = 0; i < joiningPlayers.Count; i++)
         {
             
             if (Input.GetKeyDown(InputManager.GetPlayerControls(joiningPlayers[i].index).GetRight()))
             {
-                // The class cursor is bounded by the number of player slots, not by
-                // playerClasses.Length, so it stays valid only while there are at least as many
-                // classes as slots.
-                if(joiningPlayers[i].classIndex+1 < players.Length)
+                if(joiningPlayers[i].classIndex+1 < playerClasses.Length)
                 { 
                     joiningPlayers[i] = new joiner(joiningPlayers[i].index, joiningPlayers[i].classIndex + 1);
                     UpdateClassPanel(joiningPlayers[i].index+1, joiningPlayers[i].classIndex);
@@ -230,7 +223,7 @@ public class HotJoinUI : MonoBehaviour
                     PlayerManager.AddPlayer(joiningPlayers[i].index, playerClasses[joiningPlayers[i].classIndex]);
                     transform.Find((joiningPlayers[i].index + 1).ToString() + "PlayerPanel").gameObject.SetActive(false);
                     AudioManager.Instance.PlaySFX2D(sfxConfirm);
-                    joiningPlayers.RemoveAt(i);
+                    joiningPlayers.RemoveAt(i--);
                 }
 
                 if(joiningPlayers.Count == 0)
@@ -244,7 +237,7 @@ public class HotJoinUI : MonoBehaviour
                 transform.Find("JoinPlayer" + (joiningPlayers[i].index + 1).ToString()).gameObject.SetActive(true);
                 //slight delay so spam doesnt happen to put players back on the inactive list
                 AddInactivePlayer(joiningPlayers[i].index);
-                joiningPlayers.RemoveAt(i);
+                joiningPlayers.RemoveAt(i--);
                 AudioManager.Instance.PlaySFX2D(sfxCancel);
 
                 if (joiningPlayers.Count == 0)

@@ -111,10 +111,6 @@ public class PlayerSelect: MonoBehaviour {
         }
     }
 
-    /// <summary>
-    /// Removing at i while looping shifts the next slot into i, so that slot is only checked on the
-    /// next frame.
-    /// </summary>
     void CheckForPlayerJoining(){
         for(int i = 0; i < inactivePlayers.Count; i++){
 
@@ -138,7 +134,7 @@ public class PlayerSelect: MonoBehaviour {
 
                 AudioManager.Instance.PlaySFX2D(sfxSelect);
 
-                inactivePlayers.RemoveAt(i);
+                inactivePlayers.RemoveAt(i--);
             }
         }
     }
@@ -218,7 +214,7 @@ public class PlayerSelect: MonoBehaviour {
                 // The slot is returned to the pool after a short delay, so the same leave key
                 // press cannot rejoin it within this frame.
                 AddInactivePlayer(joiningPlayers[i].index);
-                joiningPlayers.RemoveAt(i);
+                joiningPlayers.RemoveAt(i--);
 
                 AudioManager.Instance.PlaySFX2D(sfxCancel);
 
