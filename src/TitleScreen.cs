@@ -206,7 +206,7 @@ public class TitleScreen : MonoBehaviour
     {
         if (masterMixer != null)
         {
-            masterMixer.SetFloat(volumeName, Mathf.Log(value) * 20);
+            masterMixer.SetFloat(volumeName, Mathf.Log10(value) * 20);
         }
     }
 
