@@ -13,6 +13,6 @@ public class LivesDisplay : MonoBehaviour
 
     void Update()
     {
-
+        Lives.text = playerData.lives.ToString();
     }
 }
