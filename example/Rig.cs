@@ -32,12 +32,13 @@ public static class Rig
     public static readonly string[] Music = { "BGM_Title", "BGM_Level", "BGM_Boss" };
 
     /// <summary>
-    /// "PlayerSystem" holding "Player Tracker Cam" (PlayerManager, InputManager, CameraFollow and its cameras,
-    /// walls and trigger), "HotJoin" and "Mid-Game UI"; gives the PlayerManager. select may be null in a level.
+    /// "ObdatraGetsThingsRight" (the root the SingletonEnforcer tags "God", so that loading a level keeps it) holding
+    /// "Player Tracker Cam" (PlayerManager, InputManager, CameraFollow and its cameras, walls and trigger), "HotJoin"
+    /// and "Mid-Game UI"; gives the PlayerManager. select may be null in a level.
     /// </summary>
     public static PlayerManager Tracker(Classes[] classes, PlayerSelect select = null)
     {
-        var system = new GameObject("PlayerSystem");
+        var system = new GameObject("ObdatraGetsThingsRight");
         var tracker = Child(system, "Player Tracker Cam");
         tracker.tag = "Tracker";
 
@@ -99,6 +100,7 @@ public static class Rig
         manager.HotJoinUI = hotJoin;
         manager.PlayerSelect = select;
         manager.playerClasses = classes;
+        manager.singletonEnforcer = EngineHost.BuildPrefab(() => new GameObject("SingletonEnforcer", typeof(SingletonEnforcer)));
         return manager;
     }
 
@@ -116,11 +118,11 @@ public static class Rig
             body.tag = "Player";
             body.layer = LayerMask.NameToLayer("Player");
             var controller = body.AddComponent<CharacterController>();
-            controller.radius = 0.25f;
-            controller.height = 0.5f;
+            controller.radius = 0.15f;
+            controller.height = 0.3f;
             var hitbox = body.AddComponent<BoxCollider>();
             hitbox.isTrigger = true;
-            hitbox.size = new Vector3(0.5f, 0.5f, 0.5f);
+            hitbox.size = new Vector3(0.3f, 0.3f, 0.3f);
 
             var model = Child(body, "Model");
             model.AddComponent<SkinnedMeshRenderer>();

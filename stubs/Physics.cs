@@ -344,11 +344,15 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        static bool HasBody(Collider c) =>
-            c is CharacterController || c.GetComponent<Rigidbody>() != null ||
-            c.GetComponent<CharacterController>() != null || c.GetComponentInParent<Rigidbody>() != null;
+        // The body a collider moves with: the character controller on its object, else the nearest rigidbody at or
+        // above it; none for a static collider.
+        static Component Body(Collider c) =>
+            c is CharacterController ? c : (Component)c.GetComponent<CharacterController>() ?? c.GetComponentInParent<Rigidbody>();
 
-        static bool Related(Collider a, Collider b) => a.Owns(b) || b.Owns(a);
+        static bool HasBody(Collider c) => !(Body(c) is null);
+
+        // Colliders of one body do not meet; a static collider above a body (a player under the camera rig) does.
+        static bool Related(Collider a, Collider b) => HasBody(a) && ReferenceEquals(Body(a), Body(b));
 
         internal static void Step(float dt)
         {
