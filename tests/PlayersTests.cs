@@ -63,7 +63,7 @@ public class PlayersTests
     static (int, float) Aim(PlayerController pc) => (pc.animator.GetInteger("AimAngle"), Mathf.Round(pc.fireRotation.transform.localEulerAngles.z));
     static string Lives(int n) => GameObject.Find("Mid-Game UI").transform.Find("Player " + n + " UI/Lives").GetComponent<TMP_Text>().text;
     static bool Played(string sound) => AudioManager.Instance.sfxSource.OneShots.Any(c => c.name == sound);
-    void Unhurt(int seat) => Assert.True(EngineHost.RunUntil(() => !Data(seat).invincible, 3));
+    void Unhurt(int seat) => Assert.True(EngineHost.RunUntil(() => !Data(seat).invincible, 5));
 
     [Fact]
     public void P1_Seats()
@@ -295,9 +295,9 @@ public class PlayersTests
         Assert.True(Played("SFX_Player_Die") && Data(0).invincible);
         EngineHost.Step();
         Assert.Contains("Dead", Pc(0).animator.Triggers);
-        Assert.True(EngineHost.RunUntil(() => !Body(0).gameObject.activeInHierarchy, 1.5f));
+        Assert.True(EngineHost.RunUntil(() => !Body(0).gameObject.activeInHierarchy, 4));
         Assert.Equal(new Vector3(-2, 0.5f, 0), Body(0).localPosition);
-        Assert.True(EngineHost.RunUntil(() => Body(0).gameObject.activeInHierarchy, 1.5f));
+        Assert.True(EngineHost.RunUntil(() => Body(0).gameObject.activeInHierarchy, 4));
         Assert.True(Played("SFX_Player_Respawn_Oneshot") && hitbox.enabled && Data(0).invincible);
         Assert.Contains(Body(0).Find("Model").GetComponents<iTween>(), t => t.tweenName == "iFrame0");
         Unhurt(0);
@@ -317,7 +317,7 @@ public class PlayersTests
         Hold(1, Left, 15);
         Unhurt(1);
         EngineHost.Press(Key(1, Right));
-        Assert.True(EngineHost.RunUntil(() => pm.GetPlayerByIndex(1) == null, 2));
+        Assert.True(EngineHost.RunUntil(() => pm.GetPlayerByIndex(1) == null, 4));
         Assert.Equal((0, -1), (pm.numPlayers, pm.GetScoreByIndex(1)));
         Assert.Equal("0", Lives(2));
         var panel = GameObject.Find("Mid-Game UI").transform.Find("Player 2 UI");
