@@ -21,7 +21,7 @@ public class PlayersTests
     }
 
     // The rig, an audio manager and (unless left out) the ground under it, started; then the seats.
-    PlayerManager Level(bool ground = true, params int[] seats)
+    void Level(bool ground = true, params int[] seats)
     {
         EngineHost.Build(() =>
         {
@@ -32,7 +32,6 @@ public class PlayersTests
         EngineHost.Step();
         foreach (int seat in seats) pm.AddPlayer(seat, pm.playerClasses[seat]);
         EngineHost.Steps(20);
-        return pm;
     }
 
     static GameObject Block(string name, Vector3 at, Vector3 scale)
@@ -44,16 +43,12 @@ public class PlayersTests
         return block;
     }
 
-    static T Zone<T>(Vector3 at) where T : Component
+    static void Zone<T>(Vector3 at) where T : Component => EngineHost.Build(() =>
     {
-        T zone = null;
-        EngineHost.Build(() =>
-        {
-            zone = Block(typeof(T).Name, at, new Vector3(0.2f, 1, 1)).AddComponent<T>();
-            zone.GetComponent<BoxCollider>().isTrigger = true;
-        });
-        return zone;
-    }
+        var zone = Block(typeof(T).Name, at, new Vector3(0.2f, 1, 1));
+        zone.GetComponent<BoxCollider>().isTrigger = true;
+        zone.AddComponent<T>();
+    });
 
     Transform Body(int seat) => pm.GetPlayerByIndex(seat).transform.GetChild(0);
     PlayerController Pc(int seat) => Body(seat).GetComponent<PlayerController>();
