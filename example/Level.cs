@@ -21,35 +21,35 @@ public static class Level
         var end = volume.AddComponent<LoadingVolume>();
         end.nameOfSceneToGoTo = nextScene;
 
-        var loading = Child(volume, "Loading Canvas").AddComponent<loadingscreen>();
+        var loading = Rig.Child(volume, "Loading Canvas").AddComponent<loadingscreen>();
         loading.BG = loading.gameObject.AddComponent<Animator>();
         loading.cutscene = cutscene;
-        loading.LoadingScreen = Child(loading.gameObject, "Loading Screen");
-        loading.slider = Child(loading.LoadingScreen, "Progress").AddComponent<Slider>();
+        loading.LoadingScreen = Rig.Child(loading.gameObject, "Loading Screen");
+        loading.slider = Rig.Child(loading.LoadingScreen, "Progress").AddComponent<Slider>();
         loading.LoadingScreen.SetActive(false);
 
-        var results = Child(volume, "Results").AddComponent<resultsScreen>();
+        var results = Rig.Child(volume, "Results").AddComponent<resultsScreen>();
         results.playerData1 = ScriptableObject.CreateInstance<PlayerData>();
         results.loadingscreen = loading;
-        results.blackscreen = Child(results.gameObject, "Black Screen");
+        results.blackscreen = Rig.Child(results.gameObject, "Black Screen");
         results.blacktransition = results.blackscreen.AddComponent<Animator>();
-        results.canvas = Child(results.gameObject, "Results Canvas");
-        results.currentTimeText = Child(results.canvas, "Time").AddComponent<TextMeshProUGUI>();
+        results.canvas = Rig.Child(results.gameObject, "Results Canvas");
+        results.currentTimeText = Rig.Child(results.canvas, "Time").AddComponent<TextMeshProUGUI>();
         var rows = new TMP_Text[4];
         var crowns = new GameObject[4];
         for (int n = 1; n <= 4; n++)
         {
-            rows[n - 1] = Child(results.canvas, "Player " + n).AddComponent<TextMeshProUGUI>();
-            crowns[n - 1] = Child(results.canvas, "Crown " + n);
+            rows[n - 1] = Rig.Child(results.canvas, "Player " + n).AddComponent<TextMeshProUGUI>();
+            crowns[n - 1] = Rig.Child(results.canvas, "Crown " + n);
             crowns[n - 1].SetActive(false);
         }
         (results.player1Text, results.player2Text, results.player3Text, results.player4Text) = (rows[0], rows[1], rows[2], rows[3]);
         (results.crown1, results.crown2, results.crown3, results.crown4) = (crowns[0], crowns[1], crowns[2], crowns[3]);
         results.canvas.SetActive(false);
-        results.videoscreen = Child(results.gameObject, "Video Screen");
+        results.videoscreen = Rig.Child(results.gameObject, "Video Screen");
         results.videoscreen.SetActive(false);
 
-        var video = Child(volume, "Cutscene").AddComponent<cutscene>();
+        var video = Rig.Child(volume, "Cutscene").AddComponent<cutscene>();
         video.loadingscript = loading;
         video.resultsScreen = results;
         video.BG = results.blacktransition;
@@ -60,12 +60,5 @@ public static class Level
 
         new GameObject("Camera Brain").AddComponent<Camera>();
         return end;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
     }
 }

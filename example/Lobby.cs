@@ -31,23 +31,15 @@ public static class Lobby
         select.sfxConfirm = Rig.Confirm;
         for (int n = 1; n <= 4; n++)
         {
-            var panel = Child(canvas, n + "PlayerPanel", new Vector3(-600 + 300 * n, 0, 0));
-            Child(panel, "ClassTex").AddComponent<TextMeshProUGUI>().color = Color.yellow;
-            Child(panel, "IconImg").AddComponent<Image>();
-            Child(panel, "BorderTop").AddComponent<Image>();
-            Child(panel, "BorderBottom").AddComponent<Image>();
+            var panel = Rig.Child(canvas, n + "PlayerPanel", new Vector3(-600 + 300 * n, 0, 0));
+            Rig.Child(panel, "ClassTex").AddComponent<TextMeshProUGUI>().color = Color.yellow;
+            Rig.Child(panel, "IconImg").AddComponent<Image>();
+            Rig.Child(panel, "BorderTop").AddComponent<Image>();
+            Rig.Child(panel, "BorderBottom").AddComponent<Image>();
         }
-        Child(canvas, "CharSelectTex", new Vector3(0, 400, 0)).AddComponent<TextMeshProUGUI>().text = "Character Select";
-        Child(canvas, "ControlWrapper", new Vector3(800, 0, 0));
-        select.timertext = Child(canvas, "Timer", new Vector3(0, 300, 0)).AddComponent<TextMeshProUGUI>();
+        Rig.Child(canvas, "CharSelectTex", new Vector3(0, 400, 0)).AddComponent<TextMeshProUGUI>().text = "Character Select";
+        Rig.Child(canvas, "ControlWrapper", new Vector3(800, 0, 0));
+        select.timertext = Rig.Child(canvas, "Timer", new Vector3(0, 300, 0)).AddComponent<TextMeshProUGUI>();
         return select;
-    }
-
-    static GameObject Child(GameObject parent, string name, Vector3 at = default)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        child.transform.localPosition = at;
-        return child;
     }
 }

@@ -52,6 +52,12 @@ public static class Rig
         follow.bossCam = Child(tracker, "Boss Camera", new Vector3(0, 2, -14));
         follow.bossCam.AddComponent<Camera>();
         follow.bossCam.SetActive(false);
+        // The project's layer collision matrix: the camera's walls hold only the players, and the players' bullets
+        // pass through the players.
+        int bounds = LayerMask.NameToLayer("Bounds"), bullets = LayerMask.NameToLayer("Bullet");
+        for (int layer = 0; layer < 32; layer++)
+            Physics.IgnoreLayerCollision(bounds, layer, layer != LayerMask.NameToLayer("Player"));
+        Physics.IgnoreLayerCollision(bullets, LayerMask.NameToLayer("Player"));
         follow.backCollider = Wall(tracker, "Back Collider", -4.5f);
         follow.frontCollider = Wall(tracker, "Front Collider", 4.5f);
         // The back of the screen: while a player lags in it, the camera waits.
@@ -224,6 +230,7 @@ public static class Rig
 
         var shot = new GameObject(name + " Bullet");
         shot.tag = "bullet";
+        shot.layer = LayerMask.NameToLayer("Bullet");
         var behavior = shot.AddComponent<BulletBehavior>();
         behavior.bulletType = bullet;
         behavior.SWPS = points;
@@ -276,11 +283,13 @@ public static class Rig
     static GameObject Wall(GameObject tracker, string name, float x)
     {
         var wall = Child(tracker, name, new Vector3(x, 2, 0));
+        wall.layer = LayerMask.NameToLayer("Bounds");
         wall.AddComponent<BoxCollider>().size = new Vector3(1, 10, 4);
         return wall;
     }
 
-    static GameObject Child(GameObject parent, string name, Vector3 at = default)
+    /// <summary>A new object under parent at the local position at.</summary>
+    public static GameObject Child(GameObject parent, string name, Vector3 at = default)
     {
         var child = new GameObject(name);
         child.transform.SetParent(parent.transform, false);

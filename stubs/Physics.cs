@@ -253,11 +253,15 @@ namespace UnityEngine
         static long Key(Collider a, Collider b) =>
             a.id < b.id ? ((long)a.id << 32) | (uint)b.id : ((long)b.id << 32) | (uint)a.id;
 
-        internal static bool Ignored(Collider a, Collider b) => ignored.Contains(Key(a, b));
+        static readonly bool[,] ignoredLayers = new bool[32, 32];
+
+        internal static bool Ignored(Collider a, Collider b)
+            => ignored.Contains(Key(a, b)) || ignoredLayers[a.gameObject.layer, b.gameObject.layer];
 
         internal static void Reset()
         {
             ignored.Clear();
+            Array.Clear(ignoredLayers);
             touching.Clear();
             gravity = new Vector3(0, -9.81f, 0);
         }
@@ -274,6 +278,10 @@ namespace UnityEngine
             }
             return list;
         }
+
+        // The project's layer collision matrix, which the host sets up.
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+            => ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore;
 
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
         {

@@ -144,7 +144,7 @@ namespace UnityEngine
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>
         {
             ["Default"] = 0, ["TransparentFX"] = 1, ["Ignore Raycast"] = 2, ["Water"] = 4, ["UI"] = 5,
-            ["Player"] = 6, ["Enemy"] = 7, ["Ground"] = 8,
+            ["Player"] = 6, ["Enemy"] = 7, ["Ground"] = 8, ["Bullet"] = 9, ["Bounds"] = 10,
         };
 
         public int value;

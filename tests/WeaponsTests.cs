@@ -342,6 +342,7 @@ public class WeaponsTests
     public void W8_EnemyLife()
     {
         Level<Overcharge>();
+        new GameObject("Wall").AddComponent<BoxCollider>().transform.position = new Vector3(8.6f, 0.5f, 0);
         var enemy = Enemy(10, 0.5f, Attack.NONE, ("moveType", UniversalEnemy.MoveType.DIRECTIONAL), ("turns", true));
         var model = enemy.transform.GetChild(0).gameObject;
         EngineHost.Steps(5);
