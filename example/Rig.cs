@@ -32,12 +32,13 @@ public static class Rig
     public static readonly string[] Music = { "BGM_Title", "BGM_Level", "BGM_Boss" };
 
     /// <summary>
-    /// "PlayerSystem" holding "Player Tracker Cam" (PlayerManager, InputManager, CameraFollow and its cameras,
-    /// walls and trigger), "HotJoin" and "Mid-Game UI"; gives the PlayerManager. select may be null in a level.
+    /// "ObdatraGetsThingsRight" (the root the SingletonEnforcer tags "God", so that loading a level keeps it) holding
+    /// "Player Tracker Cam" (PlayerManager, InputManager, CameraFollow and its cameras, walls and trigger), "HotJoin"
+    /// and "Mid-Game UI"; gives the PlayerManager. select may be null in a level.
     /// </summary>
     public static PlayerManager Tracker(Classes[] classes, PlayerSelect select = null)
     {
-        var system = new GameObject("PlayerSystem");
+        var system = new GameObject("ObdatraGetsThingsRight");
         var tracker = Child(system, "Player Tracker Cam");
         tracker.tag = "Tracker";
 
@@ -51,6 +52,12 @@ public static class Rig
         follow.bossCam = Child(tracker, "Boss Camera", new Vector3(0, 2, -14));
         follow.bossCam.AddComponent<Camera>();
         follow.bossCam.SetActive(false);
+        // The project's layer collision matrix: the camera's walls hold only the players, and the players' bullets
+        // pass through the players.
+        int bounds = LayerMask.NameToLayer("Bounds"), bullets = LayerMask.NameToLayer("Bullet");
+        for (int layer = 0; layer < 32; layer++)
+            Physics.IgnoreLayerCollision(bounds, layer, layer != LayerMask.NameToLayer("Player"));
+        Physics.IgnoreLayerCollision(bullets, LayerMask.NameToLayer("Player"));
         follow.backCollider = Wall(tracker, "Back Collider", -4.5f);
         follow.frontCollider = Wall(tracker, "Front Collider", 4.5f);
         // The back of the screen: while a player lags in it, the camera waits.
@@ -99,6 +106,7 @@ public static class Rig
         manager.HotJoinUI = hotJoin;
         manager.PlayerSelect = select;
         manager.playerClasses = classes;
+        manager.singletonEnforcer = EngineHost.BuildPrefab(() => new GameObject("SingletonEnforcer", typeof(SingletonEnforcer)));
         return manager;
     }
 
@@ -116,11 +124,11 @@ public static class Rig
             body.tag = "Player";
             body.layer = LayerMask.NameToLayer("Player");
             var controller = body.AddComponent<CharacterController>();
-            controller.radius = 0.25f;
-            controller.height = 0.5f;
+            controller.radius = 0.15f;
+            controller.height = 0.3f;
             var hitbox = body.AddComponent<BoxCollider>();
             hitbox.isTrigger = true;
-            hitbox.size = new Vector3(0.5f, 0.5f, 0.5f);
+            hitbox.size = new Vector3(0.3f, 0.3f, 0.3f);
 
             var model = Child(body, "Model");
             model.AddComponent<SkinnedMeshRenderer>();
@@ -222,6 +230,7 @@ public static class Rig
 
         var shot = new GameObject(name + " Bullet");
         shot.tag = "bullet";
+        shot.layer = LayerMask.NameToLayer("Bullet");
         var behavior = shot.AddComponent<BulletBehavior>();
         behavior.bulletType = bullet;
         behavior.SWPS = points;
@@ -274,11 +283,13 @@ public static class Rig
     static GameObject Wall(GameObject tracker, string name, float x)
     {
         var wall = Child(tracker, name, new Vector3(x, 2, 0));
+        wall.layer = LayerMask.NameToLayer("Bounds");
         wall.AddComponent<BoxCollider>().size = new Vector3(1, 10, 4);
         return wall;
     }
 
-    static GameObject Child(GameObject parent, string name, Vector3 at = default)
+    /// <summary>A new object under parent at the local position at.</summary>
+    public static GameObject Child(GameObject parent, string name, Vector3 at = default)
     {
         var child = new GameObject(name);
         child.transform.SetParent(parent.transform, false);
