@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Attack = StarshipDefenderAttacks.Attacks;
+using Dust = StardustDestroyerAttacks.Attacks;
 
 public class BossesTests
 {
@@ -18,6 +19,25 @@ public class BossesTests
         var go = new GameObject(name);
         go.transform.parent = parent.transform;
         return go.AddComponent<T>();
+    }
+
+    // A level floor with the players' rig and one rifleman seated, standing at x -2.
+    static PlayerManager Arena()
+    {
+        var rifleman = Rig.PlayerClass<Overcharge>("Rifleman");
+        PlayerManager manager = null;
+        EngineHost.Build(() =>
+        {
+            Rig.Audio();
+            manager = Rig.Tracker(new[] { Rig.Class(rifleman) });
+            var floor = new GameObject("Floor") { tag = "Ground", layer = 8 };
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+            floor.AddComponent<BoxCollider>().size = new Vector3(20, 1, 4);
+        });
+        EngineHost.Step();
+        manager.AddPlayer(0, manager.playerClasses[0]);
+        EngineHost.Steps(20);
+        return manager;
     }
 
     // The Starship Defender as its scene holds it: BossCore (phases of indices into Attacks, LittleStomp on each
@@ -39,8 +59,9 @@ public class BossesTests
             core.attackDelay = delay;
             core.PhaseChangeAttack = 2;
             core.phaseAttacks = phases.Select(p => new AttackPhase { attackIndices = p.ToList() }).ToArray();
-            core.load = new GameObject("Boss Exit").AddComponent<LoadingVolume>();
+            core.load = Level.End("Shenandoah", new Vector3(8, 0, 0), true);
             var hitbox = Child<BossHitbox>(boss, "Hitbox");
+            hitbox.transform.localPosition = new Vector3(4, -0.5f, 0);
             hitbox.core = core;
             hitbox.tag = "Enemy";
             hitbox.gameObject.AddComponent<BoxCollider>().isTrigger = true;
@@ -106,13 +127,13 @@ public class BossesTests
     }
 
     // Runs the frames and gives every attack the boss was in.
-    static StarshipDefenderAttacks.Attacks[] Attacking(StarshipDefenderAttacks boss, int frames, System.Action each = null)
+    static T[] Attacking<T>(System.Func<T> attack, int frames, System.Action each = null)
     {
-        var seen = new HashSet<StarshipDefenderAttacks.Attacks>();
+        var seen = new HashSet<T>();
         for (int i = 0; i < frames; i++)
         {
             EngineHost.Step();
-            seen.Add(boss.currentAttack);
+            seen.Add(attack());
             each?.Invoke();
         }
         return seen.OrderBy(a => a).ToArray();
@@ -121,31 +142,37 @@ public class BossesTests
     static GameObject[] All(string name) => Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ToArray();
 
     [Fact]
-    public void BossCore_NoRepeatUnlessAlone_AndPhaseThresholds()
+    public void B1_BossCore()
     {
-        var core = Boss(90, 0.1f, new[] { 2, 0 }, new[] { 3 }, new[] { 4, 5 });
+        var manager = Arena();
+        var core = Boss(120, 0.1f, new[] { 0 }, new[] { 3 });
         var played = core.animator.Triggers;
-        EngineHost.Steps(50);
-        Assert.True(played.Count >= 8);
-        Assert.All(played, (t, i) => Assert.Equal(i % 2 == 0 ? "LittleStomp" : "HitAndRun", t));
-
-        Shoot(core, 30);
+        var logs = new List<string>();
+        Application.logMessageReceived += (m, s, t) => logs.Add(m);
+        var fire = Rig.Keys[0][4];
+        EngineHost.Step();
+        EngineHost.Press(fire);
+        for (int i = 0; i < 100 && core.currentHealth > 60; i++) EngineHost.Step();
+        Assert.Equal(new[] { "LittleStomp", "HitAndRun" }, played.Distinct());
+        EngineHost.Release(fire);
         played.Clear();
-        EngineHost.Steps(30);
+        EngineHost.Steps(20);
+        Assert.InRange(core.currentHealth, 1, 60);
         Assert.Equal("LittleStomp", played[0]);
         Assert.All(played.Skip(1), t => Assert.Equal("ObjectDrop", t));
 
-        Shoot(core, 29);
+        EngineHost.Press(fire);
+        for (int i = 0; i < 100 && core.currentHealth > 0; i++) EngineHost.Step();
+        Assert.Contains("Boss is dead! ", logs);
+        Assert.True(manager.GetPlayerByIndex(0).GetComponentInChildren<PlayerController>().deactivated);
+        var results = core.load.GetComponentInChildren<resultsScreen>();
+        Assert.StartsWith("Time: 0:", results.currentTimeText.text);
+        Assert.Equal("Player 1: 0", results.player1Text.text);
         played.Clear();
-        EngineHost.Steps(30);
-        Assert.All(played, t => Assert.Equal("ObjectDrop", t));
-
-        Shoot(core, 1);
-        played.Clear();
-        EngineHost.Steps(50);
-        Assert.Equal("LittleStomp", played[0]);
-        Assert.All(played.Skip(1), t => Assert.Contains(t, new[] { "SpawnEnemies", "SpawnTurret" }));
-        Assert.All(played.Skip(2), (t, i) => Assert.NotEqual(played[i + 1], t));
+        EngineHost.Steps(110);
+        Assert.Empty(played);
+        Assert.True(results.canvas.activeSelf);
+        Assert.Null(GameObject.Find("Mid-Game UI"));
     }
 
     [Fact]
@@ -214,7 +241,6 @@ public class BossesTests
         for (int use = 0; use < 2; use++)
         {
             car.gameObject.SetActive(true);
-            car.GetComponent<Rigidbody>().useGravity = true;
             car.startWait();
             float x = car.transform.position.x;
             EngineHost.Steps(24);
@@ -234,7 +260,7 @@ public class BossesTests
         var logs = new List<string>();
         Application.logMessageReceived += (m, s, t) => logs.Add(m);
         bool warned = false;
-        var seen = Attacking(boss, 300, () => warned |= boss.leftSideWarning.color == Color.red || boss.rightSideWarning.color == Color.red);
+        var seen = Attacking(() => boss.currentAttack, 300, () => warned |= boss.leftSideWarning.color == Color.red || boss.rightSideWarning.color == Color.red);
         Assert.Equal(new[] { Attack.Idle, Attack.MiniStomp, Attack.HitandRun, Attack.DropEnemies }, seen);
         Assert.True(warned);
         var cars = All("Car(Clone)");
@@ -258,10 +284,82 @@ public class BossesTests
     }
 
     [Fact]
+    public void B5_StardustDestroyer()
+    {
+        var lives = Arena().GetPlayerByIndex(0).GetComponentInChildren<LivePlayerData>();
+        Assert.True(EngineHost.RunUntil(() => !lives.invincible, 3));
+        var missile = Prefab("Missile", typeof(Rigidbody));
+        var shell = Prefab("Shell", typeof(Rigidbody));
+        StardustDestroyerAttacks boss = null;
+        EngineHost.Build(() =>
+        {
+            boss = new GameObject("Stardust Destroyer", typeof(LineRenderer)).AddComponent<StardustDestroyerAttacks>();
+            boss.transform.position = new Vector3(3, 0.25f, 0);
+            boss.waitTime = 0.1f;
+            boss.missle = missile;
+            boss.missleSpawnPoint = new GameObject("Missile Bay").transform;
+            boss.missleAmount = 2;
+            boss.missleSpeed = 1;
+            boss.bulletPrefab = shell;
+            boss.bulletSpawnPoint = new GameObject("Chin Gun").transform;
+            boss.bulletSpawnPoint.position = new Vector3(3, 1, 0);
+            boss.laserTimeUp = 0.02f;
+            boss.maxDistance = 10;
+            boss.startPoint = boss.transform;
+            boss.endPoint = new GameObject("Beam End").transform;
+            boss.endPoint.position = new Vector3(-5, 0.25f, 0);
+        });
+        var logs = new List<string>();
+        Application.logMessageReceived += (m, s, t) => logs.Add(t + " " + m);
+        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun }, Attacking(() => boss.currentAttack, 200));
+        Assert.Equal(3, lives.lives);
+        boss.currentPhase = StardustDestroyerAttacks.BossPhase.PhaseTwo;
+        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun, Dust.BeamLaser }, Attacking(() => boss.currentAttack, 400));
+
+        Assert.DoesNotContain(logs, l => l.StartsWith("Error"));
+        Assert.NotEmpty(boss.missleSpawnPoint);
+        var shells = boss.bulletSpawnPoint.Cast<Transform>().ToArray();
+        Assert.Equal(2 * logs.Count(l => l == "Log Chin Gun Called"), shells.Length);
+        Assert.All(shells, b => Assert.True(b.GetComponent<Rigidbody>().velocity.x < 0));
+        Assert.True(lives.lives < 3);
+        var line = boss.GetComponent<LineRenderer>();
+        Assert.Equal(0.2f, line.startWidth);
+        Assert.Equal(boss.endPoint.position, line.GetPosition(1));
+    }
+
+    [Fact]
+    public void BossCore_NoRepeatUnlessAlone_AndPhaseThresholds()
+    {
+        var core = Boss(90, 0.1f, new[] { 2, 0 }, new[] { 3 }, new[] { 4, 5 });
+        var played = core.animator.Triggers;
+        EngineHost.Steps(50);
+        Assert.True(played.Count >= 8);
+        Assert.All(played, (t, i) => Assert.Equal(i % 2 == 0 ? "LittleStomp" : "HitAndRun", t));
+
+        Shoot(core, 30);
+        played.Clear();
+        EngineHost.Steps(30);
+        Assert.Equal("LittleStomp", played[0]);
+        Assert.All(played.Skip(1), t => Assert.Equal("ObjectDrop", t));
+
+        Shoot(core, 29);
+        played.Clear();
+        EngineHost.Steps(30);
+        Assert.All(played, t => Assert.Equal("ObjectDrop", t));
+
+        Shoot(core, 1);
+        played.Clear();
+        EngineHost.Steps(50);
+        Assert.Equal("LittleStomp", played[0]);
+        Assert.All(played.Skip(1), t => Assert.Contains(t, new[] { "SpawnEnemies", "SpawnTurret" }));
+        Assert.All(played.Skip(2), (t, i) => Assert.NotEqual(played[i + 1], t));
+    }
+
+    [Fact]
     public void Starship_PhaseRanges_AndEnemyDrop()
     {
         var boss = Starship(StarshipDefenderAttacks.BossPhases.PhaseTwo);
-        Assert.Equal(new[] { Attack.Idle, Attack.HitandRun, Attack.DropEnemies, Attack.Turret }, Attacking(boss, 300));
+        Assert.Equal(new[] { Attack.Idle, Attack.HitandRun, Attack.DropEnemies, Attack.Turret }, Attacking(() => boss.currentAttack, 300));
         Assert.NotEmpty(All("Crate(Clone)"));
         Assert.Empty(All("Ball(Clone)"));
 
@@ -271,7 +369,7 @@ public class BossesTests
         boss.randomEnemyCount = true;
         var counts = new HashSet<int>();
         int balls = 0;
-        var seen = Attacking(boss, 600, () =>
+        var seen = Attacking(() => boss.currentAttack, 600, () =>
         {
             var now = All("Ball(Clone)");
             if (now.Length == balls) return;
