@@ -18,18 +18,14 @@ namespace UnityEngine
     }
 
     // Play starts the clip at the current game time; isPlaying holds until the clip's length has passed
-    // (for ever when looping), or until Stop or Pause. PlayOneShot only records the clip in `OneShots`.
+    // (for ever when looping), or until Stop. PlayOneShot only records the clip in `OneShots`.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool playOnAwake = true;
         public float spatialBlend;
         public bool spatialize;
         public float dopplerLevel = 1f;
-        public AudioMixerGroup outputAudioMixerGroup;
 
         [NonSerialized] bool playing;
         [NonSerialized] float startedAt;
@@ -57,7 +53,6 @@ namespace UnityEngine
         }
 
         public void Stop() => playing = false;
-        public void Pause() => playing = false;
 
         public void PlayOneShot(AudioClip clip) => OneShots.Add(clip);
     }
@@ -69,7 +64,6 @@ namespace UnityEngine.Audio
 
     public class AudioMixerSnapshot : Object
     {
-        public AudioMixerSnapshot() { }
         public AudioMixerSnapshot(string name) { this.name = name; }
     }
 

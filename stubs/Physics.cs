@@ -112,7 +112,6 @@ namespace UnityEngine
 
         public float radius { get => radiusValue; set => radiusValue = value; }
         public float height { get => heightValue; set => heightValue = value; }
-        public Vector3 center { get => centerValue; set => centerValue = value; }
         public float skinWidth { get => skinWidthValue; set => skinWidthValue = value; }
         public bool isGrounded { get; private set; }
 
@@ -168,15 +167,12 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         internal bool useGravityValue = true;
-        internal bool isKinematicValue;
         internal float massValue = 1f;
         [NonSerialized] internal Vector3 pendingForce;
 
         public Vector3 velocity { get; set; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public bool useGravity { get => useGravityValue; set => useGravityValue = value; }
-        public bool isKinematic { get => isKinematicValue; set => isKinematicValue = value; }
-        public float mass { get => massValue; set => massValue = value; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -211,7 +207,6 @@ namespace UnityEngine
 
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public int contactCount => 1;
 
         public int GetContacts(ContactPoint[] contacts)
@@ -379,7 +374,6 @@ namespace UnityEngine
                 if (rb.destroyed) continue;
                 Vector3 force = rb.pendingForce;
                 rb.pendingForce = Vector3.zero;
-                if (rb.isKinematicValue) continue;
                 Vector3 v = rb.velocity;
                 if (rb.useGravityValue) v += gravity * dt;
                 v += force * dt / rb.massValue;

@@ -18,9 +18,7 @@ namespace UnityEngine
             foreach (var kv in source.floats) floats[kv.Key] = kv.Value;
         }
 
-        public IReadOnlyDictionary<string, float> Floats => floats;
         public void SetFloat(string property, float value) => floats[property] = value;
-        public float GetFloat(string property) => floats.TryGetValue(property, out var v) ? v : 0f;
     }
 
     // A renderer's material is its own: the first read of `material` copies the shared one (or makes a
@@ -30,12 +28,6 @@ namespace UnityEngine
         public bool enabled = true;
         [SerializeField] Material shared;
         [NonSerialized] bool ownsMaterial;
-
-        public Material sharedMaterial
-        {
-            get => shared;
-            set { shared = value; ownsMaterial = false; }
-        }
 
         public Material material
         {
@@ -61,16 +53,6 @@ namespace UnityEngine
         public float endWidth = 1f;
         [SerializeField] List<Vector3> positions = new List<Vector3> { Vector3.zero, Vector3.zero };
 
-        public int positionCount
-        {
-            get => positions.Count;
-            set
-            {
-                while (positions.Count < value) positions.Add(Vector3.zero);
-                if (positions.Count > value) positions.RemoveRange(value, positions.Count - value);
-            }
-        }
-
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= positions.Count)
@@ -92,23 +74,19 @@ namespace UnityEngine
 
     public class Camera : Behaviour { }
 
-    // Play/Stop set isPlaying; Emit adds to `emitted`, which a host reads.
+    // Play adds to `playCount` and Emit to `emitted`, which a host reads.
     public class ParticleSystem : Component
     {
-        [NonSerialized] bool playing;
-        public bool isPlaying => playing;
         [field: NonSerialized] public int playCount { get; private set; }
         [field: NonSerialized] public int emitted { get; private set; }
 
-        public void Play() { playing = true; playCount++; }
-        public void Stop() { playing = false; }
+        public void Play() { playCount++; }
         public void Emit(int count) { emitted += count; }
     }
 
     public class AnimationClip : Object
     {
         public float length;
-        public AnimationClip() { }
         public AnimationClip(string name, float length = 0f) { this.name = name; this.length = length; }
     }
 

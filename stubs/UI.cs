@@ -13,10 +13,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
-        public int ListenerCount => listeners.Count;
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke(T0 arg0)
         {
@@ -146,7 +143,7 @@ namespace UnityEngine.Video
     }
 
     // Play runs the clip over game time from where it was paused; isPlaying holds until its length has
-    // passed, or until Pause or Stop (Stop also goes back to the start).
+    // passed, or until Pause.
     public class VideoPlayer : Behaviour
     {
         public VideoClip clip;
@@ -175,12 +172,6 @@ namespace UnityEngine.Video
             if (!playing) return;
             playedBefore = time;
             playing = false;
-        }
-
-        public void Stop()
-        {
-            playing = false;
-            playedBefore = 0;
         }
     }
 }

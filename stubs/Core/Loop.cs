@@ -30,8 +30,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => downThisFrame.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => upThisFrame.Contains(key);
-        public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => downThisFrame.Count > 0;
 
         internal static void NextFrame()

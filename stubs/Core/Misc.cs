@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log }
 
     public static class Debug
     {
@@ -14,9 +14,7 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => Write(message, LogType.Warning);
         public static void LogError(object message) => Write(message, LogType.Error);
         public static void LogError(object message, Object context) => Write(message, LogType.Error);
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
 
         static void Write(object message, LogType type)
         {
@@ -30,7 +28,6 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        public static bool isPlaying => true;
         public static void Quit() => EngineHost.QuitRequested = true;
         internal static void Raise(string text, string stack, LogType type) => logMessageReceived?.Invoke(text, stack, type);
         internal static void ResetHandlers() => logMessageReceived = null;
@@ -66,7 +63,6 @@ namespace UnityEngine
     {
         public readonly Type Type0, Type1;
         public RequireComponent(Type type) { Type0 = type; }
-        public RequireComponent(Type type, Type type2) { Type0 = type; Type1 = type2; }
     }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute

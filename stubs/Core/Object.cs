@@ -33,8 +33,6 @@ namespace UnityEngine
             => (T)Cloner.Clone(original, null, position, rotation);
         public static T Instantiate<T>(T original, Transform parent) where T : Object
             => (T)Cloner.Clone(original, parent, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)Cloner.Clone(original, parent, position, rotation);
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t)
@@ -42,7 +40,6 @@ namespace UnityEngine
             if (obj is null || obj.destroyed) return;
             Loop.QueueDestroy(obj, Time.time + t);
         }
-        public static void DestroyImmediate(Object obj) => Loop.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -91,9 +88,7 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Scene scene => new Scene(sceneData);
-        public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Loop.CurrentTargetScene()) { }
         public GameObject(string name, params Type[] components) : this(name)
         {
@@ -222,10 +217,8 @@ namespace UnityEngine
 
         public bool CompareTag(string t) => owner.tag == t;
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => owner.GetComponentInParent<T>(includeInactive);
     }
 
@@ -273,10 +266,7 @@ namespace UnityEngine
             return co;
         }
         public void StopCoroutine(string methodName) { foreach (var c in coroutines.Where(c => c.methodName == methodName).ToList()) c.Stop(); }
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.Where(c => c.root == routine).ToList()) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToList()) c.Stop(); }
-        public bool IsInvoking() => false;
     }
 
     public class YieldInstruction { }

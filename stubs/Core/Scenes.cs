@@ -36,12 +36,6 @@ namespace UnityEngine.SceneManagement
         public string name => data?.name;
         public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.isLoaded;
-        public bool IsValid() => data != null;
-        public GameObject[] GetRootGameObjects()
-        {
-            var d = data;
-            return GameObject.Live.Where(g => g.sceneData == d && g.transform.parent is null).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) => a.data == b.data;
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;
         public override bool Equals(object o) => o is Scene s && s.data == data;
@@ -76,13 +70,9 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int loadedSceneCount => loaded.Count;
-        public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => registered.Count;
         public static Scene GetActiveScene() => new Scene(activeScene);
-        public static bool SetActiveScene(Scene scene) { if (!scene.isLoaded) return false; activeScene = scene.data; return true; }
         public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(loaded.FirstOrDefault(s => s.buildIndex == index));
 
         static int IndexOf(string name)
         {
@@ -113,7 +103,6 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation UnloadSceneAsync(Scene scene) => Unload(scene.data);
         public static AsyncOperation UnloadSceneAsync(string name) => Unload(loaded.FirstOrDefault(s => s.name == name));
-        public static AsyncOperation UnloadSceneAsync(int index) => Unload(loaded.FirstOrDefault(s => s.buildIndex == index));
         static AsyncOperation Unload(SceneData scene)
         {
             if (scene == null || !loaded.Contains(scene)) return null;
