@@ -2,7 +2,6 @@
 // each keeps what its callers set, and a source plays for its clip's length of game time.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Audio;
 
 namespace UnityEngine
 {
@@ -60,8 +59,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object { }
-
     public class AudioMixerSnapshot : Object
     {
         public AudioMixerSnapshot(string name) { this.name = name; }
