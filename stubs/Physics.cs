@@ -347,15 +347,16 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // The body a collider moves with: the character controller on its object, else the nearest rigidbody at or
-        // above it; none for a static collider.
-        static Component Body(Collider c) =>
-            c is CharacterController ? c : (Component)c.GetComponent<CharacterController>() ?? c.GetComponentInParent<Rigidbody>();
+        // The body a collider moves with: a character controller is its own, any other collider moves with the
+        // nearest rigidbody at or above it; none for a static collider (a trigger beside a character controller).
+        static Component Body(Collider c) => c is CharacterController ? c : c.GetComponentInParent<Rigidbody>();
 
         static bool HasBody(Collider c) => !(Body(c) is null);
 
-        // Colliders of one body do not meet; a static collider above a body (a player under the camera rig) does.
-        static bool Related(Collider a, Collider b) => HasBody(a) && ReferenceEquals(Body(a), Body(b));
+        // Colliders of one object or one body do not meet; a static collider above a body (a player under the camera
+        // rig) does.
+        static bool Related(Collider a, Collider b) =>
+            ReferenceEquals(a.gameObject, b.gameObject) || HasBody(a) && ReferenceEquals(Body(a), Body(b));
 
         internal static void Step(float dt)
         {
@@ -433,18 +434,17 @@ namespace UnityEngine
                 }
             }
 
+            // Pairs that parted (or changed kind) exit before new pairs enter.
             var before = touching;
             touching = now;
+            foreach (var pair in before)
+                if (!now.TryGetValue(pair.Key, out var p) || p.trigger != pair.Value.trigger) Both(pair.Value, "Exit");
             foreach (var pair in now)
             {
                 var p = pair.Value;
-                bool had = before.TryGetValue(pair.Key, out var old);
-                if (had && old.trigger != p.trigger) { Both(old, "Exit"); had = false; }
-                if (!had) Both(p, "Enter");
+                if (!before.TryGetValue(pair.Key, out var old) || old.trigger != p.trigger) Both(p, "Enter");
                 if (p.trigger) Both(p, "Stay");
             }
-            foreach (var pair in before)
-                if (!now.ContainsKey(pair.Key)) Both(pair.Value, "Exit");
         }
 
         static void Both(Touching p, string when)

@@ -184,6 +184,8 @@ public class BossesTests
         var boss = core.transform;
         EngineHost.Step();
         Assert.Equal("LittleStomp", played.Single());
+        // Already in the middle, the big stomp stomps at once; the little stomp after it still moves.
+        events.BigStompStart();
         events.LittleStompStart();
         events.BigStompStart();
         EngineHost.Steps(12);
@@ -191,7 +193,7 @@ public class BossesTests
         events.BigStompStart();
         EngineHost.Steps(12);
         Assert.Equal(-1.41f, boss.position.x);
-        Assert.Equal(new[] { "TriggerLittleStomp", "TriggerBigStomp" }, played.Skip(1));
+        Assert.Equal(new[] { "TriggerBigStomp", "TriggerLittleStomp", "TriggerBigStomp" }, played.Skip(1));
 
         events.HitAndRunStart();
         var warning = new[] { events.leftSideWarning, events.rightSideWarning }.Single(w => w.gameObject.activeSelf);
@@ -226,6 +228,12 @@ public class BossesTests
         EngineHost.Steps(12);
         Assert.Equal(0.96f, boss.position.x);
         Assert.Equal("Turret(Clone)", events.enemySpawnPoint.GetChild(2).name);
+        // Spawning again where it stands spawns at once; the next stomp still moves the boss.
+        events.SpawnEnemiesStart();
+        Assert.Equal("Ball(Clone)", events.enemySpawnPoint.GetChild(events.enemySpawnPoint.childCount - 1).name);
+        events.LittleStompStart();
+        EngineHost.Steps(12);
+        Assert.NotEqual(0.96f, boss.position.x);
     }
 
     [Fact]

@@ -378,7 +378,7 @@ public class LevelFlowTests
         Seat(0, 0);
         EngineHost.Step();
         Assert.Equal(new[] { 0f, 1 }, mixer.SnapshotWeights);
-        Assert.Contains("SFX_Water_Splash_Oneshot", AudioManager.Instance.sfxSource.OneShots.Select(c => c.name));
+        Assert.Equal(2, AudioManager.Instance.sfxSource.OneShots.Count(c => c.name == "SFX_Water_Splash_Oneshot"));
         var drowning = players.GetPlayerByIndex(1).GetComponentInChildren<PlayerController>();
         EngineHost.RunUntil(() => !drowning.GetComponent<LivePlayerData>().invincible, 5);
         Walk(KeyCode.LeftArrow, () => drowning.dead);

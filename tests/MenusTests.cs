@@ -210,10 +210,10 @@ public class MenusTests
 
         Tap(KeyCode.Alpha1);
         Assert.Equal("nuh-uh", logs.Last());
-        Tap(KeyCode.D);
+        // One step straight off the taken class: the cursor leaves it before it enters the next.
         Tap(KeyCode.D);
         Tap(KeyCode.Alpha1);
-        Assert.Equal("p2 chose class3", logs.Last());
+        Assert.Equal("p2 chose class2", logs.Last());
         Assert.True(cursors[1].playertext.activeSelf && !cursors[1].controlling);
     }
 

@@ -254,7 +254,7 @@ namespace UnityEngine
             var co = new Coroutine(this, routine, null);
             coroutines.Add(co);
             co.Advance();
-            return co;
+            return co.done ? null : co;
         }
         public Coroutine StartCoroutine(string methodName)
         {
@@ -263,7 +263,7 @@ namespace UnityEngine
             var co = new Coroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
             coroutines.Add(co);
             co.Advance();
-            return co;
+            return co.done ? null : co;
         }
         public void StopCoroutine(string methodName) { foreach (var c in coroutines.Where(c => c.methodName == methodName).ToList()) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToList()) c.Stop(); }
