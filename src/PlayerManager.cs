@@ -75,7 +75,7 @@ public class PlayerManager : MonoBehaviour
     {
         if(players[index] != null)
         {
-            LivePlayerData playerData = players[index].GetComponentInChildren<LivePlayerData>();
+            LivePlayerData playerData = players[index].GetComponentInChildren<LivePlayerData>(true);
             // Uses local Y, so the -20 limit is measured relative to the player root parented
             // under StartPos.
             if (playerData.transform.localPosition.y < -20)
@@ -390,7 +390,7 @@ public class PlayerManager : MonoBehaviour
     public int GetScoreByIndex(int index)
     {
         // -1 marks an empty seat, so a real score of -1 cannot be told apart from it.
-        return players[index] == null ? -1 : players[index].GetComponentInChildren<LivePlayerData>().score;
+        return players[index] == null ? -1 : players[index].GetComponentInChildren<LivePlayerData>(true).score;
     }
 
     private void RemovePlayer(int playerIndex)

@@ -4,6 +4,7 @@ public class ResultsEnd : MonoBehaviour
 {
 
     public resultsScreen resultsScreen;
+    private bool used;
 
     // Start is called before the first frame update
     void Start()
@@ -19,10 +20,12 @@ public class ResultsEnd : MonoBehaviour
 
     /// <summary>
     /// This matches any collider whose object carries a PlayerController, regardless of its tag.
+    /// Only the first such entry ends the level.
     /// </summary>
     public void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.GetComponent<PlayerController>() != null) {
+        if (!used && other.gameObject.GetComponent<PlayerController>() != null) {
+            used = true;
             this.resultsScreen.endLevel();
         }
     }

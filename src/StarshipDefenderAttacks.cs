@@ -383,7 +383,7 @@ public class StarshipDefenderAttacks : MonoBehaviour
 					// Spawning the object with the number provided randomly by the random number generator.
 					GameObject dropSpawner = Instantiate(objectsToDrop[objectStorage], spawnLocations[i]);
 					dropSpawner.GetComponent<Rigidbody>().useGravity = false;
-					dropSpawner.transform.position = Vector3.zero;
+					dropSpawner.transform.position = spawnLocations[i].position;
 					dropSpawner.transform.parent = null;
 					dropSpawner.GetComponent<Rigidbody>().useGravity = true;
 				}

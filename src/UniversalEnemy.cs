@@ -327,7 +327,7 @@ public class UniversalEnemy : MonoBehaviour
 
             //add to player score
             if(index != -1){
-                playerManager.GetPlayerByIndex(index).GetComponentInChildren<LivePlayerData>().AddScore(value); // Adds to score value stored in respective LivePlayerData
+                playerManager.GetPlayerByIndex(index).GetComponentInChildren<LivePlayerData>(true).AddScore(value); // Adds to score value stored in respective LivePlayerData
 
             }
 

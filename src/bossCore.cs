@@ -90,8 +90,8 @@ public class BossCore : MonoBehaviour{
 
     public void AssignDamage(int damage){
         currentHealth -= damage;
-        // Death opens the loading volume; the attack loop ends on its next check.
-        if(currentHealth <= 0){
+        // The killing hit opens the loading volume; the attack loop ends on its next check.
+        if(currentHealth <= 0 && currentHealth + damage > 0){
             load.gameObject.SetActive(true);
             load.used = false;
             load.OnZoneActivate();

@@ -120,7 +120,12 @@ public class BossesTests
             boss.leftSideWarning = Child<Image>(boss.gameObject, "Left Warning");
             boss.rightSideWarning = Child<Image>(boss.gameObject, "Right Warning");
             boss.objectsToDrop = new List<GameObject> { crate };
-            boss.spawnLocations = new List<Transform> { new GameObject("Drop A").transform, new GameObject("Drop B").transform };
+            boss.spawnLocations = new List<Transform>();
+            foreach (int x in new[] { -3, 3 })
+            {
+                boss.spawnLocations.Add(new GameObject("Drop " + x).transform);
+                boss.spawnLocations.Last().position = new Vector3(x, 5, 0);
+            }
             boss.spawnableEnemies = new List<GameObject> { ball };
         });
         return boss;
@@ -163,7 +168,10 @@ public class BossesTests
 
         EngineHost.Press(fire);
         for (int i = 0; i < 100 && core.currentHealth > 0; i++) EngineHost.Step();
-        Assert.Contains("Boss is dead! ", logs);
+        // Bullets still in flight after the kill do not end the level again.
+        EngineHost.Release(fire);
+        Shoot(core, 10);
+        Assert.Single(logs, m => m == "Boss is dead! ");
         Assert.True(manager.GetPlayerByIndex(0).GetComponentInChildren<PlayerController>().deactivated);
         var results = core.load.GetComponentInChildren<resultsScreen>();
         Assert.StartsWith("Time: 0:", results.currentTimeText.text);
@@ -277,6 +285,7 @@ public class BossesTests
         var crates = All("Crate(Clone)");
         Assert.Equal(2 * logs.Count(m => m == "EnemyDrop"), crates.Length);
         Assert.All(crates, c => Assert.True(c.transform.parent == null && c.GetComponent<Rigidbody>().useGravity));
+        Assert.Equal(new[] { -3f, 3 }, crates.Select(c => c.transform.position.x).Distinct().Order());
         Assert.Empty(All("Ball(Clone)"));
 
         foreach (var (attack, log) in new[] { (Attack.Clear, "Clear called"), (Attack.BigStomp, "Big Stomp Called") })

@@ -206,7 +206,11 @@ public class LevelFlowTests
         foreach (var type in new[] { typeof(EndLevelScript), typeof(ResultsEnd) })
         {
             EngineHost.Reset();
-            var results = Results(Level1(true, 20));
+            var log = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (m, s, t) => log.Add(m);
+            int loads = 0;
+            SceneManager.sceneLoaded += (scene, mode) => loads += scene.name == "Level2" ? 1 : 0;
+            var results = Results(Level1(false, 20));
             EngineHost.Build(() =>
             {
                 var trigger = Add<BoxCollider>("End");
@@ -214,10 +218,16 @@ public class LevelFlowTests
                 trigger.transform.position = Vector3.right / 2;
                 type.GetField("resultsScreen").SetValue(trigger.gameObject.AddComponent(type), results);
             });
-            Seat(30);
-            Walk(KeyCode.D, () => results.currentTimeText.text != "");
-            EngineHost.Steps(50);
-            Assert.True(results.canvas.activeSelf);
+            Seat(30, 30);
+            // Both players walk through: the first entry ends the level, the second does nothing.
+            var bodies = new[] { 0, 1 }.Select(i => players.GetPlayerByIndex(i).GetComponentInChildren<PlayerController>().transform).ToArray();
+            EngineHost.Press(KeyCode.D, KeyCode.RightArrow);
+            for (int i = 0; i < 200 && bodies.Any(b => b.position.x < 1.5f); i++) EngineHost.Step();
+            EngineHost.Release(KeyCode.D, KeyCode.RightArrow);
+            Assert.Equal(type == typeof(EndLevelScript) ? 2 : 0, log.Count(m => m.StartsWith("ouch!")));
+            EngineHost.Steps(150);
+            Assert.Equal(1, loads);
+            Assert.Null(GameObject.Find("Ground"));
         }
     }
 

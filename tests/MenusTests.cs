@@ -120,8 +120,10 @@ public class MenusTests
             Cycle(KeyCode.S, KeyCode.S, KeyCode.S, KeyCode.W, KeyCode.W));
         menu.optionsButton();
         Assert.True(menu.options && menu.optionspage.activeSelf && !menu.titlepage.activeSelf);
+        Tap(KeyCode.J);
+        Assert.Equal(0.9f, menu.volumeslider.value, 3);
         Tap(KeyCode.L);
-        Assert.Equal(1, menu.volumeslider.value);
+        Assert.Equal(1, menu.volumeslider.value, 3);
         Tap(KeyCode.Alpha1);
         Assert.True(menu.titlepage.activeSelf && !menu.optionspage.activeSelf && !menu.options);
         Assert.Empty(menu.titleAnimator.Triggers.Concat(menu.optionsTitle.Triggers));

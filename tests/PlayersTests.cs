@@ -338,6 +338,19 @@ public class PlayersTests
         Assert.InRange(frames, 60, 120);
         Assert.InRange(Body(0).localPosition.y, 0.4f, 0.5f);
         Assert.Equal(-2, Body(0).localPosition.x, 3);
+
+        // While seat 1 is hidden by its respawn, seat 2 falling out is still put back, and nothing throws.
+        EngineHost.Build(() => Block("Ground", new Vector3(0, -0.5f, 0), new Vector3(200, 1, 10)));
+        pm.AddPlayer(1, pm.playerClasses[1]);
+        Unhurt(0);
+        Unhurt(1);
+        pm.RespawnPlayer(0);
+        Assert.True(EngineHost.RunUntil(() => !Body(0).gameObject.activeInHierarchy, 3));
+        Assert.Equal(0, pm.GetScoreByIndex(0));
+        Body(1).localPosition = new Vector3(0, -25, 0);
+        EngineHost.Steps(8);
+        Assert.True(Body(1).localPosition.y > 0);
+        Assert.Empty(warnings);
     }
 
     [Fact]

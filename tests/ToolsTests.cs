@@ -61,8 +61,8 @@ public class ToolsTests
         Transform[] places = null;
         EngineHost.Build(() =>
         {
-            places = Enumerable.Range(0, 3).Select(i => new GameObject("Location" + i).transform).ToArray();
-            for (int i = 0; i < 3; i++) places[i].position = new Vector3(20 * i, 0, 0);
+            places = Enumerable.Range(0, 6).Select(i => new GameObject("Location" + i).transform).ToArray();
+            for (int i = 0; i < 6; i++) places[i].position = new Vector3(20 * i, 0, 0);
             var map = new GameObject("Map").AddComponent<MapGeneration>();
             map.mapSegments = segments.ToList();
             map.locationSegments = places.ToList();
@@ -75,6 +75,8 @@ public class ToolsTests
             Assert.Contains(segment.name, new[] { "Canyon(Clone)", "Bridge(Clone)" });
             Assert.Equal(place.position, segment.position);
         }
+        // Random picks: not the first segment everywhere.
+        Assert.Equal(2, places.Select(p => p.GetChild(0).name).Distinct().Count());
     }
 
     [Fact]

@@ -383,10 +383,16 @@ public class WeaponsTests
         Assert.True(awake == null && asleep != null);
         Assert.Equal((10, 0), (manager.GetScoreByIndex(0), manager.GetScoreByIndex(1)));
 
+        // Woken, it dies to a bullet of seat 1 while seat 1's respawn hides it; the kill still scores for seat 1.
         manager.transform.position = new Vector3(1, 0, 0);
-        EngineHost.Steps(5);
-        Special(body);
+        Assert.True(EngineHost.RunUntil(() => !body.GetComponent<LivePlayerData>().invincible, 3));
+        manager.RespawnPlayer(0);
+        Assert.True(EngineHost.RunUntil(() => !body.activeInHierarchy, 3));
+        var prefab = body.GetComponent<WeaponBehavior>().weaponType.bulletType.bulletPrefab;
+        Object.Instantiate(prefab, asleep.transform.position, Quaternion.identity).GetComponent<BulletBehavior>().firedByIndex = 0;
+        EngineHost.Step();
         Assert.True(asleep == null);
+        Assert.Equal(20, manager.GetScoreByIndex(0));
     }
 
     [Fact]
