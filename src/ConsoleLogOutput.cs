@@ -53,15 +53,15 @@ public class ConsoleLogOutput : MonoBehaviour
 
         // Create a timestamp for the filename
         string timestamp = System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss");
-        // The timestamp is to the second, so two dumps within one second write to the same file
-        // name.
+        // The timestamp is to the second, so two dumps within one second write to the same file,
+        // the second appended after the first.
         string filename = "LogOutput_" + timestamp + ".txt";
         
         // Combine the filename with the folder path
         string filePath = System.IO.Path.Combine(folderPath, filename);
 
         // Write log data to the file
-        using (StreamWriter writer = new StreamWriter(filePath))
+        using (StreamWriter writer = new StreamWriter(filePath, true))
         {
             foreach (string entry in logEntries)
             {
@@ -80,5 +80,10 @@ public class ConsoleLogOutput : MonoBehaviour
         // This message is logged after re-subscribing, so it becomes the first entry of the next
         // dump.
         Debug.Log("Log Enabled. Press M to dump the log to a new file.");
+    }
+
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= HandleLog;
     }
 }

@@ -16,6 +16,9 @@ public class HaadisPlayerHealthScript : MonoBehaviour
         isAlive = true;
         rend = GetComponent<Renderer>();
         rend.enabled = true;
+        // Each player colours its own copy, so the shared asset and the other players keep theirs.
+        myMaterial = new Material(myMaterial);
+        rend.material = myMaterial;
 
         
      

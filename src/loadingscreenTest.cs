@@ -25,7 +25,7 @@ public class loadingscreenTest : MonoBehaviour
     }
 
     IEnumerator LoadSceneAsync(int sceneID){
-        AsyncOperation operation = SceneManager.LoadSceneAsync(sceneID);
+        AsyncOperation operation = SceneManager.LoadSceneAsync(sceneID, LoadSceneMode.Additive);
         LoadingScreen.SetActive(true);
 
         while(!operation.isDone){

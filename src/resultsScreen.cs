@@ -55,6 +55,7 @@ public class resultsScreen : MonoBehaviour
     private TimeSpan time;
     private PlayerManager playerManager;
     private LoadingVolume loadingVolume;
+    private bool used;
 
     private void Start()
     {
@@ -121,7 +122,12 @@ public class resultsScreen : MonoBehaviour
 
     public void OnTriggerEnter(Collider other)
     {
-        endLevel();
+        // Only the first entry ends the level.
+        if (!used)
+        {
+            used = true;
+            endLevel();
+        }
     }
 
     public void endLevel()

@@ -136,7 +136,7 @@ public class LevelFlowTests
         Assert.True(screen.LoadingScreen.activeSelf);
         EngineHost.Steps(2);
         Assert.Equal(1 / 3f, screen.LoadingBarFill.fillAmount, 3);
-        EngineHost.Steps(2);
+        EngineHost.Steps(3);
         Assert.Equal("Level1", Active);
         Assert.Equal(1, SceneManager.loadedSceneCount);
     }
@@ -203,7 +203,7 @@ public class LevelFlowTests
     [Fact]
     public void L4_LevelEndTriggers()
     {
-        foreach (var type in new[] { typeof(EndLevelScript), typeof(ResultsEnd) })
+        foreach (var type in new[] { typeof(EndLevelScript), typeof(ResultsEnd), typeof(resultsScreen) })
         {
             EngineHost.Reset();
             var log = new System.Collections.Generic.List<string>();
@@ -213,10 +213,10 @@ public class LevelFlowTests
             var results = Results(Level1(false, 20));
             EngineHost.Build(() =>
             {
-                var trigger = Add<BoxCollider>("End");
+                var trigger = type == typeof(resultsScreen) ? results.gameObject.AddComponent<BoxCollider>() : Add<BoxCollider>("End");
                 trigger.isTrigger = true;
                 trigger.transform.position = Vector3.right / 2;
-                type.GetField("resultsScreen").SetValue(trigger.gameObject.AddComponent(type), results);
+                if (type != typeof(resultsScreen)) type.GetField("resultsScreen").SetValue(trigger.gameObject.AddComponent(type), results);
             });
             Seat(30, 30);
             // Both players walk through: the first entry ends the level, the second does nothing.
@@ -415,16 +415,18 @@ public class LevelFlowTests
             striker.position = Vector3.right * 5;
         });
         EngineHost.Step();
-        Assert.Equal(Color.green, material.color);
+        var own = health.GetComponent<Renderer>().material;
+        Assert.Equal(Color.green, own.color);
         foreach (var colour in new[] { Color.yellow, Color.red, Color.red })
         {
             striker.position = Vector3.right * 0.9f;
             EngineHost.Step();
             striker.position = Vector3.right * 5;
             EngineHost.Step();
-            Assert.Equal(colour, material.color);
+            Assert.Equal(colour, own.color);
         }
         Assert.Equal(0, health.Health);
         Assert.False(health.isAlive);
+        Assert.Equal(Color.white, material.color);
     }
 }
