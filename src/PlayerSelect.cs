@@ -204,9 +204,12 @@ public class PlayerSelect: MonoBehaviour {
                 }
             }
             if(Input.GetKeyDown(InputManager.GetPlayerControls(joiningPlayers[i].index).GetJump())){
-                // A leaving player frees their class only if they had locked it in.
+                // A leaving player frees their class only if they had locked it in, and then
+                // cancels any running countdown as un-readying does.
                 if(joiningPlayers[i].ready){
                     playerClasses[joiningPlayers[i].classIndex].taken = false;
+                    StopCoroutine("startGameTimer");
+                    timertext.text = "";
                 }
 
                 ReadyUpVisuals(joiningPlayers[i].index + 1, false);

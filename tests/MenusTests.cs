@@ -289,6 +289,12 @@ public class MenusTests
         EngineHost.Steps(150);
         Assert.Equal(1, SceneManager.loadedSceneCount);
         Assert.DoesNotContain("Starting Game...", logs);
+        // Both ready, one leaves and a new seat joins unready: no start.
+        Tap(KeyCode.Slash);
+        Tap(KeyCode.Period);
+        Tap(KeyCode.K);
+        EngineHost.Steps(200);
+        Assert.DoesNotContain("Starting Game...", logs);
     }
 
     [Fact]
