@@ -199,14 +199,14 @@ public class TitleScreen : MonoBehaviour
     }
 
     /// <summary>
-    /// The slider value is turned into decibels: 1 gives 0 dB, 0.5 about -6 dB and 0.1 gives -20
-    /// dB.
+    /// The slider value is turned into decibels: 1 gives 0 dB, 0.5 about -6 dB, 0.1 gives -20
+    /// dB and 0 the mixer's floor of -80 dB.
     /// </summary>
     public void UpdateValueOnChange(float value)
     {
         if (masterMixer != null)
         {
-            masterMixer.SetFloat(volumeName, Mathf.Log10(value) * 20);
+            masterMixer.SetFloat(volumeName, Mathf.Log10(Mathf.Max(value, 0.0001f)) * 20);
         }
     }
 

@@ -146,6 +146,9 @@ public class MenusTests
         Assert.Equal(-20f, menu.masterMixer.Floats["Master"], 3);
         Tap(KeyCode.D);
         Assert.Equal(-13.98f, menu.masterMixer.Floats["Master"], 2);
+        menu.volumeslider.minValue = 0;
+        menu.volumeslider.value = 0;
+        Assert.Equal(-80f, menu.masterMixer.Floats["Master"], 3);
 
         Tap(KeyCode.H, 30);
         Assert.True(menu.titlepage.activeSelf && !menu.optionspage.activeSelf && !menu.options);
