@@ -209,12 +209,11 @@ public class HotJoinUI : MonoBehaviour
             }
             else if (Input.GetKeyDown(InputManager.GetPlayerControls(joiningPlayers[i].index).GetFire()))
             {
-                // A taken class shakes the panel and returns, so the other joiners are not handled
-                // until the next frame.
+                // A taken class shakes the panel.
                 if (PlayerManager.IsClassTaken(playerClasses[joiningPlayers[i].classIndex].playerClass))
                 {
                     iTween.ShakePosition(transform.Find((joiningPlayers[i].index + 1).ToString() + "PlayerPanel").gameObject, new Vector3(shakeStrength, shakeStrength, 0), shakeDuration);
-                    return;
+                    continue;
                 }
                 else
                 {

@@ -165,11 +165,10 @@ public class PlayerSelect: MonoBehaviour {
             }
 
             if(Input.GetKeyDown(InputManager.GetPlayerControls(joiningPlayers[i].index).GetFire())){
-                // Pressing fire on a class already taken by someone else shakes the panel. The
-                // return skips every later player for this frame.
+                // Pressing fire on a class already taken by someone else shakes the panel.
                 if(playerClasses[joiningPlayers[i].classIndex].taken && !joiningPlayers[i].ready){
                     iTween.ShakePosition(transform.Find($"{ joiningPlayers[i].index + 1}PlayerPanel").gameObject, new Vector3(shakeStrength, shakeStrength, 0), shakeDuration);
-                    return;
+                    continue;
                 }
                 else{
                     if(!joiningPlayers[i].ready){
