@@ -406,11 +406,13 @@ public class PlayerController : MonoBehaviour
                 }
                 else if (semisolid)
                 {
+                    fireRotation.transform.localPosition = weaponRotPos;
                     SetPlayerState(PlayerState.Semisolid);
                 }
                 else if (dead)
                 {
                     animator.SetTrigger("Dead");
+                    fireRotation.transform.localPosition = weaponRotPos;
                     SetPlayerState(PlayerState.Death);
                 }
                 break;

@@ -221,6 +221,13 @@ public class PlayersTests
             Assert.Equal(new Vector3(0, 0.1f, 0), pc.fireRotation.transform.localPosition);
             EngineHost.Steps(40);
         }
+        EngineHost.Press(Key(0, Down));
+        Unhurt(0);
+        pm.RespawnPlayer(0);
+        EngineHost.Step();
+        EngineHost.Release(Key(0, Down));
+        EngineHost.Steps(3);
+        Assert.Equal(new Vector3(0, 0.1f, 0), pc.fireRotation.transform.localPosition);
     }
 
     [Fact]
@@ -271,9 +278,11 @@ public class PlayersTests
         EngineHost.Press(Key(0, Down));
         EngineHost.Steps(3);
         Hold(0, Jump, 1);
-        EngineHost.Steps(60);
+        EngineHost.Steps(3);
         EngineHost.Release(Key(0, Down));
+        EngineHost.Steps(60);
         Assert.Equal(0.15f, Body(0).position.y, 3);
+        Assert.Equal(new Vector3(0, 0.1f, 0), Pc(0).fireRotation.transform.localPosition);
     }
 
     [Fact]
