@@ -19,8 +19,8 @@ public class SemisolidPlatform : MonoBehaviour
     
     //"cloneCollider()" duplicates the collider attached to the platform to the SemisolidPlatform script as a trigger component.
     public Component cloneCollider(Collider original){
-        // The copy is added with the original's runtime type so the shape stays the same; only
-        // public fields are copied, not properties.
+        // The copy is added with the original's runtime type so the shape stays the same; its public
+        // fields and the writable properties its own type declares (e.g. a box's center and size) are copied.
         System.Type type = original.GetType();
         Component copy = gameObject.AddComponent(type);
 
@@ -28,6 +28,9 @@ public class SemisolidPlatform : MonoBehaviour
         System.Reflection.FieldInfo[] fields = type.GetFields();
         foreach (FieldInfo field in fields){
             field.SetValue(copy, field.GetValue(original));
+        }
+        foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)){
+            if (property.CanWrite) property.SetValue(copy, property.GetValue(original));
         }
         return copy;
     }

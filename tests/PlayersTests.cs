@@ -267,8 +267,9 @@ public class PlayersTests
         Level(true, 0);
         EngineHost.Build(() =>
         {
-            var platform = Block("Platform", new Vector3(-2, 0.525f, 0), new Vector3(2, 0.05f, 1));
+            var platform = Block("Platform", new Vector3(-2, 0.525f, 0), Vector3.one);
             platform.tag = "Semisolid";
+            platform.GetComponent<BoxCollider>().size = new Vector3(2, 0.05f, 1);
             platform.AddComponent<SemisolidPlatform>().semisolidCollider = platform.GetComponent<BoxCollider>();
         });
         EngineHost.Step();
