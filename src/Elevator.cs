@@ -19,7 +19,7 @@ public class Elevator : MonoBehaviour
 
     private float step;
 
-    private int i = 0;
+    private int i = -1;
 
     void Start(){
         //Checks if the elevator is automatic and turns it on
@@ -37,7 +37,7 @@ public class Elevator : MonoBehaviour
         //If elevator is on, has stops and a positive speed
         if (isOn && ((elevatorStops != null) && (elevatorSpeed > 0))) {
             //Set next stop if it has not already been set
-            if (nextStop == Vector3.zero) {
+            if (i == -1) {
                 nextStop = elevatorStops[0];
                 i = 0;
             }

@@ -414,11 +414,11 @@ public class PlayersTests
         {
             var lift = Block("Lift", new Vector3(x, -0.5f, 0), Vector3.one).AddComponent<Elevator>();
             lift.automatic = automatic;
-            lift.elevatorStops = new[] { new Vector3(x, 1, 0), new Vector3(x + 1, 1, 0), new Vector3(x, -0.5f, 0) };
+            lift.elevatorStops = new[] { new Vector3(x, 0, 0), new Vector3(x + 1, 1, 0), new Vector3(x, -0.5f, 0) };
             return lift;
         }
         Elevator auto = null, touched = null;
-        EngineHost.Build(() => { auto = Lift(8, true); touched = Lift(-2, false); });
+        EngineHost.Build(() => { auto = Lift(0, true); touched = Lift(-2, false); });
         var path = new List<Vector3>();
         for (int i = 0; i < 80; i++)
         {
