@@ -100,6 +100,8 @@ public class CameraFollow : MonoBehaviour
                 {
                     // Moves the position of the camera forward on the x.
                     transform.position = transform.position + new Vector3(camSpeed * Time.deltaTime, 0, 0);
+                    // One move a frame, however many players are past the line.
+                    break;
 
                 }
 

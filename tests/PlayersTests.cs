@@ -454,6 +454,10 @@ public class PlayersTests
         Assert.Equal(x, pm.transform.position.x);
         Hold(1, Right, 10);
         Assert.True(pm.transform.position.x > x);
+        Hold(1, Right, 90);
+        x = pm.transform.position.x;
+        EngineHost.Steps(5);
+        Assert.Equal(x + 1, pm.transform.position.x, 3);
     }
 
     [Fact]
