@@ -203,7 +203,8 @@ public class PlayerController : MonoBehaviour
         // special instead of a jump and shot.
         if (pressFired)
         {
-            StartCoroutine(SpecialInputWindow());
+            StopCoroutine("SpecialInputWindow");
+            StartCoroutine("SpecialInputWindow");
         }
 
         if (jumped && specialInputWindow)
@@ -477,8 +478,8 @@ public class PlayerController : MonoBehaviour
     }
     
     /// <summary>
-    /// A new press starts another coroutine. An earlier one ending can close the window that a
-    /// later press opened.
+    /// A new press stops the running window and starts another, so an earlier one ending cannot
+    /// close the window that a later press opened.
     /// </summary>
     private IEnumerator SpecialInputWindow()
     {
