@@ -64,7 +64,7 @@ public class PlayerData : ScriptableObject
     {
         // The life is spent before the negative check, so at 3 lives the player gets four deaths
         // before isAlive goes false.
-        if (playerLives <= 3)
+        if (playerLives >= 0)
         {
             playerLives--;
             // This requires an object named PlayerTrackerCam that carries a PlayerManager.
