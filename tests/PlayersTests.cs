@@ -221,6 +221,13 @@ public class PlayersTests
             Assert.Equal(new Vector3(0, 0.1f, 0), pc.fireRotation.transform.localPosition);
             EngineHost.Steps(40);
         }
+        EngineHost.Press(Key(0, Down));
+        Unhurt(0);
+        pm.RespawnPlayer(0);
+        EngineHost.Step();
+        EngineHost.Release(Key(0, Down));
+        EngineHost.Steps(3);
+        Assert.Equal(new Vector3(0, 0.1f, 0), pc.fireRotation.transform.localPosition);
     }
 
     [Fact]
@@ -260,8 +267,9 @@ public class PlayersTests
         Level(true, 0);
         EngineHost.Build(() =>
         {
-            var platform = Block("Platform", new Vector3(-2, 0.525f, 0), new Vector3(2, 0.05f, 1));
+            var platform = Block("Platform", new Vector3(-2, 0.525f, 0), Vector3.one);
             platform.tag = "Semisolid";
+            platform.GetComponent<BoxCollider>().size = new Vector3(2, 0.05f, 1);
             platform.AddComponent<SemisolidPlatform>().semisolidCollider = platform.GetComponent<BoxCollider>();
         });
         EngineHost.Step();
@@ -271,9 +279,11 @@ public class PlayersTests
         EngineHost.Press(Key(0, Down));
         EngineHost.Steps(3);
         Hold(0, Jump, 1);
-        EngineHost.Steps(60);
+        EngineHost.Steps(3);
         EngineHost.Release(Key(0, Down));
+        EngineHost.Steps(60);
         Assert.Equal(0.15f, Body(0).position.y, 3);
+        Assert.Equal(new Vector3(0, 0.1f, 0), Pc(0).fireRotation.transform.localPosition);
     }
 
     [Fact]
@@ -404,11 +414,11 @@ public class PlayersTests
         {
             var lift = Block("Lift", new Vector3(x, -0.5f, 0), Vector3.one).AddComponent<Elevator>();
             lift.automatic = automatic;
-            lift.elevatorStops = new[] { new Vector3(x, 1, 0), new Vector3(x + 1, 1, 0), new Vector3(x, -0.5f, 0) };
+            lift.elevatorStops = new[] { new Vector3(x, 0, 0), new Vector3(x + 1, 1, 0), new Vector3(x, -0.5f, 0) };
             return lift;
         }
         Elevator auto = null, touched = null;
-        EngineHost.Build(() => { auto = Lift(8, true); touched = Lift(-2, false); });
+        EngineHost.Build(() => { auto = Lift(0, true); touched = Lift(-2, false); });
         var path = new List<Vector3>();
         for (int i = 0; i < 80; i++)
         {
@@ -444,6 +454,10 @@ public class PlayersTests
         Assert.Equal(x, pm.transform.position.x);
         Hold(1, Right, 10);
         Assert.True(pm.transform.position.x > x);
+        Hold(1, Right, 90);
+        x = pm.transform.position.x;
+        EngineHost.Steps(5);
+        Assert.Equal(x + 1, pm.transform.position.x, 3);
     }
 
     [Fact]
