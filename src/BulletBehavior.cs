@@ -74,6 +74,7 @@ public class BulletBehavior : MonoBehaviour
             // The mesh is hidden and the bullet stopped but not destroyed at once, so the trail
             // can fade for trailDeadTime seconds.
             GetComponent<MeshRenderer>().enabled = false;
+            foreach (Collider c in GetComponents<Collider>()) c.enabled = false;
             rb.velocity = Vector3.zero;
             Destroy(this.gameObject, trailDeadTime);
         }
@@ -84,6 +85,7 @@ public class BulletBehavior : MonoBehaviour
         if (col.gameObject.CompareTag("Ground"))
         {
             GetComponent<MeshRenderer>().enabled = false;
+            foreach (Collider c in GetComponents<Collider>()) c.enabled = false;
             rb.velocity = Vector3.zero;
 
             Destroy(this.gameObject, trailDeadTime);

@@ -179,6 +179,11 @@ public class WeaponsTests
         var bullet = Bullets().Last();
         Assert.True(Until(() => !bullet.GetComponent<MeshRenderer>().enabled, 20));
         Assert.Contains(log, m => m.StartsWith("Dummy has no UniversalEnemy script attached"));
+        // Stopped, it hurts no enemy that comes into it.
+        dummy.SetActive(false);
+        var late = Enemy(bullet.transform.position.x, 0.5f, Attack.NONE);
+        EngineHost.Step();
+        Assert.True(late != null);
         Assert.Equal(1, body.GetComponent<SpecialWeaponPoints>().SWPS.currentPoints);
     }
 
