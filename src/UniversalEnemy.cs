@@ -213,7 +213,7 @@ public class UniversalEnemy : MonoBehaviour
     
     /// <summary>
     /// Once triggered, the explosion always goes off after attackCooldown, even if players leave
-    /// range.
+    /// range, unless the enemy is killed first.
     /// </summary>
     async void Explode(){
         if(attacking){
@@ -230,6 +230,9 @@ public class UniversalEnemy : MonoBehaviour
         gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material.color = Color.white;
         iTween.ColorTo(gameObject.GetComponentInChildren<SkinnedMeshRenderer>().gameObject, iTween.Hash("color", Color.red, "time", 0.1f, "looptype", "pingPong"));
         await Task.Delay((int)(attackCooldown * 1000));
+        if(this == null){
+            return;
+        }
         
         Debug.Log("Boom");
         AudioManager.Instance.PlaySFX2D("SFX_Enemy_Detonator_Explosion_OneShot");

@@ -447,5 +447,11 @@ public class WeaponsTests
         Assert.Equal(1, Sounds("SFX_Enemy_Detonator_Explosion_OneShot"));
         Assert.Equal(1, GameObject.Find("Explosion(Clone)").GetComponent<ParticleSystem>().playCount);
         Assert.True(toucher != null);
+
+        var dud = Enemy(1, 3, Attack.EXPLODE, ("attackRange", 99f), ("attackCooldown", 0.3f));
+        EngineHost.Steps(2);
+        dud.assignDamage(9, -1);
+        EngineHost.Run(0.5f);
+        Assert.Equal(1, Sounds("SFX_Enemy_Detonator_Explosion_OneShot"));
     }
 }
