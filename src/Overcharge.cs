@@ -122,9 +122,9 @@ public class Overcharge : SpecialWeapon
     public void NormalRate()
     {
         isOvercharged = false;
-        // This reverses OverCharge by dividing by the same multiplier.
-        weaponType.fireRate = weaponType.fireRate / fireRateMultiplier;
-        weaponType.reloadTime = weaponType.reloadTime * reloadMultiplier;
+        // This reverses OverCharge by putting back the starting values.
+        weaponType.fireRate = startingFireRate;
+        weaponType.reloadTime = startingReload;
         currentTime = overChargedTime;
         hasBeenCalled = false;
 

@@ -250,6 +250,11 @@ public class WeaponsTests
         Assert.False(special.isOvercharged);
         Assert.Equal((10f, 1f), (weapon.fireRate, weapon.reloadTime));
         Assert.Equal(1, OneShots(special, "Normal Rate"));
+
+        special.fireRateMultiplier = 0;
+        Special(body);
+        EngineHost.Steps(260);
+        Assert.Equal((10f, 1f), (weapon.fireRate, weapon.reloadTime));
     }
 
     [Fact]
