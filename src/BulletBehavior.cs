@@ -25,15 +25,13 @@ public class BulletBehavior : MonoBehaviour
 
     void Start()
     {
-        // bulletType is read here before the null check below, so a missing bulletType fails on
-        // this line.
-        currentTime = bulletType.bulletTimeAlive;
         rb = GetComponent<Rigidbody>();
 
         if(bulletType == null)
         {
             Debug.LogError("There is no bulletType assigned to " + name + ". Assign a bulletType to " + name + " to resolve this error. For additional information please contact Evtetix A on discord.");
         }
+        currentTime = bulletType.bulletTimeAlive;
     }
 
 

@@ -40,13 +40,9 @@ public class Overcharge : SpecialWeapon
         weaponType = GetComponentInChildren<WeaponBehavior>().weaponType;
         playerData = gameObject.GetComponent<LivePlayerData>();
 
-        // The starting values are taken from the asset here. DeathReset puts them back even if an
-        // overcharge is running.
         currentTime = overChargedTime;
         isOvercharged = false;
         hasBeenCalled = false;
-        startingFireRate = weaponType.fireRate;
-        startingReload = weaponType.reloadTime;
 
         if (SWP == null)
         {
@@ -57,6 +53,11 @@ public class Overcharge : SpecialWeapon
         {
             Debug.LogError("WeaponType, the weapon scriptable object, has not been assigned to this script or player, " + this.name + ". Please trace this script back to the WeaponBehavour and check that a WeaponType was set there to resolve this error. For help contact Evtetix A. over discord.");
         }
+
+        // The starting values are taken from the asset here. DeathReset puts them back even if an
+        // overcharge is running.
+        startingFireRate = weaponType.fireRate;
+        startingReload = weaponType.reloadTime;
 
         audioSource = GetComponent<AudioSource>();
         if (audioSource == null)

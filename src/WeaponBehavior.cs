@@ -42,11 +42,6 @@ public class WeaponBehavior : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        //Sets the current time of the reload timer to what is set as the weapongame reload time.
-        currentTime = weaponType.reloadTime;
-        //Sets the current amount of ammo in the magazine to what it should be.
-        ammoCount = weaponType.ammoAmount;
-
         if(muzzleFlash == null){
             Debug.LogError("This player, " + gameObject.name + ", is currently missing their Muzzle Flash particle system. Please add a particle system for " + 
             gameObject.name + " to get rid of this error. For help contact Jordan K. over discord.");
@@ -56,6 +51,11 @@ public class WeaponBehavior : MonoBehaviour
             Debug.LogError("This player, " + gameObject.name + ", currently is missing their assigned weaponType. Please assign a weaponType to " + 
             gameObject.name + " to get ride of this error. For help contact Jordan K. over discord.");
         }
+
+        //Sets the current time of the reload timer to what is set as the weapongame reload time.
+        currentTime = weaponType.reloadTime;
+        //Sets the current amount of ammo in the magazine to what it should be.
+        ammoCount = weaponType.ammoAmount;
     }
 
     // Update is called once per frame
