@@ -18,7 +18,7 @@ public class SimpleEnemyBullet : MonoBehaviour
        // it ends; hence the check before Destroy.
        await Task.Delay((int)(lifeSpan * 1000));
 
-       if(gameObject != null && !gameObject.IsDestroyed()){
+       if(this != null && !this.IsDestroyed()){
             Destroy(gameObject);
        }
    }

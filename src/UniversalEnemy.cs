@@ -206,6 +206,9 @@ public class UniversalEnemy : MonoBehaviour
                 }
             }
             await Task.Delay((int)(burstCooldown));
+            if(this == null){
+                return;
+            }
         }
         await Task.Delay((int)(attackCooldown * 1000));
         attacking = false;
@@ -335,14 +338,14 @@ public class UniversalEnemy : MonoBehaviour
             }
 
 
-            if(shootSound != null){
+            if(dieSound != null){
                 AudioManager.Instance.PlaySFXOneShot3D(transform, dieSound, 1);
             }
             
             Destroy(gameObject);
             return;
         }
-        if(shootSound != null){
+        if(hurtSound != null){
             AudioManager.Instance.PlaySFXOneShot3D(transform, hurtSound, 1);
         }
     }
