@@ -322,6 +322,10 @@ public class UniversalEnemy : MonoBehaviour
         if(transform.position.x - playerManager.transform.position.x > ActivationRange){
             return;
         }
+        // A killed enemy stays until the end of the frame; further hits in that frame count for nothing.
+        if(health <= 0){
+            return;
+        }
         // Damage is divided by players times multiplier, then halved; e.g. 2 damage, 2 players,
         // multiplier 1 gives 0.5.
         damage /= playerManager.numPlayers * healthMultiplier;

@@ -279,11 +279,12 @@ public class WeaponsTests
         var body = Level<DragonBreatheShotgunBehavour>();
         var ahead = Enemy(2, 0.5f, Attack.NONE, ("health", 10f));
         var above = Enemy(3, 1.7f, Attack.NONE, ("health", 20f));
+        var close = Enemy(-1.2f, 0.5f, Attack.NONE);
         var special = body.GetComponent<DragonBreatheShotgunBehavour>();
         EngineHost.Steps(10);
         Special(body);
-        Assert.True(ahead == null && above == null);
-        Assert.Equal(20, manager.GetScoreByIndex(0));
+        Assert.True(ahead == null && above == null && close == null);
+        Assert.Equal(30, manager.GetScoreByIndex(0));
         Assert.Equal(1, OneShots(special, "Dragon Breath"));
         Assert.Equal(0, Meter(1).value);
         Assert.Empty(Bullets());
