@@ -25,15 +25,13 @@ public class BulletBehavior : MonoBehaviour
 
     void Start()
     {
-        // bulletType is read here before the null check below, so a missing bulletType fails on
-        // this line.
-        currentTime = bulletType.bulletTimeAlive;
         rb = GetComponent<Rigidbody>();
 
         if(bulletType == null)
         {
             Debug.LogError("There is no bulletType assigned to " + name + ". Assign a bulletType to " + name + " to resolve this error. For additional information please contact Evtetix A on discord.");
         }
+        currentTime = bulletType.bulletTimeAlive;
     }
 
 
@@ -74,6 +72,7 @@ public class BulletBehavior : MonoBehaviour
             // The mesh is hidden and the bullet stopped but not destroyed at once, so the trail
             // can fade for trailDeadTime seconds.
             GetComponent<MeshRenderer>().enabled = false;
+            foreach (Collider c in GetComponents<Collider>()) c.enabled = false;
             rb.velocity = Vector3.zero;
             Destroy(this.gameObject, trailDeadTime);
         }
@@ -84,6 +83,7 @@ public class BulletBehavior : MonoBehaviour
         if (col.gameObject.CompareTag("Ground"))
         {
             GetComponent<MeshRenderer>().enabled = false;
+            foreach (Collider c in GetComponents<Collider>()) c.enabled = false;
             rb.velocity = Vector3.zero;
 
             Destroy(this.gameObject, trailDeadTime);

@@ -206,6 +206,9 @@ public class UniversalEnemy : MonoBehaviour
                 }
             }
             await Task.Delay((int)(burstCooldown));
+            if(this == null){
+                return;
+            }
         }
         await Task.Delay((int)(attackCooldown * 1000));
         attacking = false;
@@ -213,7 +216,7 @@ public class UniversalEnemy : MonoBehaviour
     
     /// <summary>
     /// Once triggered, the explosion always goes off after attackCooldown, even if players leave
-    /// range.
+    /// range, unless the enemy is killed first.
     /// </summary>
     async void Explode(){
         if(attacking){
@@ -230,6 +233,9 @@ public class UniversalEnemy : MonoBehaviour
         gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material.color = Color.white;
         iTween.ColorTo(gameObject.GetComponentInChildren<SkinnedMeshRenderer>().gameObject, iTween.Hash("color", Color.red, "time", 0.1f, "looptype", "pingPong"));
         await Task.Delay((int)(attackCooldown * 1000));
+        if(this == null){
+            return;
+        }
         
         Debug.Log("Boom");
         AudioManager.Instance.PlaySFX2D("SFX_Enemy_Detonator_Explosion_OneShot");
@@ -316,6 +322,10 @@ public class UniversalEnemy : MonoBehaviour
         if(transform.position.x - playerManager.transform.position.x > ActivationRange){
             return;
         }
+        // A killed enemy stays until the end of the frame; further hits in that frame count for nothing.
+        if(health <= 0){
+            return;
+        }
         // Damage is divided by players times multiplier, then halved; e.g. 2 damage, 2 players,
         // multiplier 1 gives 0.5.
         damage /= playerManager.numPlayers * healthMultiplier;
@@ -332,14 +342,14 @@ public class UniversalEnemy : MonoBehaviour
             }
 
 
-            if(shootSound != null){
+            if(dieSound != null){
                 AudioManager.Instance.PlaySFXOneShot3D(transform, dieSound, 1);
             }
             
             Destroy(gameObject);
             return;
         }
-        if(shootSound != null){
+        if(hurtSound != null){
             AudioManager.Instance.PlaySFXOneShot3D(transform, hurtSound, 1);
         }
     }

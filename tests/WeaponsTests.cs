@@ -179,6 +179,11 @@ public class WeaponsTests
         var bullet = Bullets().Last();
         Assert.True(Until(() => !bullet.GetComponent<MeshRenderer>().enabled, 20));
         Assert.Contains(log, m => m.StartsWith("Dummy has no UniversalEnemy script attached"));
+        // Stopped, it hurts no enemy that comes into it.
+        dummy.SetActive(false);
+        var late = Enemy(bullet.transform.position.x, 0.5f, Attack.NONE);
+        EngineHost.Step();
+        Assert.True(late != null);
         Assert.Equal(1, body.GetComponent<SpecialWeaponPoints>().SWPS.currentPoints);
     }
 
@@ -245,6 +250,11 @@ public class WeaponsTests
         Assert.False(special.isOvercharged);
         Assert.Equal((10f, 1f), (weapon.fireRate, weapon.reloadTime));
         Assert.Equal(1, OneShots(special, "Normal Rate"));
+
+        special.fireRateMultiplier = 0;
+        Special(body);
+        EngineHost.Steps(260);
+        Assert.Equal((10f, 1f), (weapon.fireRate, weapon.reloadTime));
     }
 
     [Fact]
@@ -269,11 +279,12 @@ public class WeaponsTests
         var body = Level<DragonBreatheShotgunBehavour>();
         var ahead = Enemy(2, 0.5f, Attack.NONE, ("health", 10f));
         var above = Enemy(3, 1.7f, Attack.NONE, ("health", 20f));
+        var close = Enemy(-1.2f, 0.5f, Attack.NONE);
         var special = body.GetComponent<DragonBreatheShotgunBehavour>();
         EngineHost.Steps(10);
         Special(body);
-        Assert.True(ahead == null && above == null);
-        Assert.Equal(20, manager.GetScoreByIndex(0));
+        Assert.True(ahead == null && above == null && close == null);
+        Assert.Equal(30, manager.GetScoreByIndex(0));
         Assert.Equal(1, OneShots(special, "Dragon Breath"));
         Assert.Equal(0, Meter(1).value);
         Assert.Empty(Bullets());
@@ -442,5 +453,11 @@ public class WeaponsTests
         Assert.Equal(1, Sounds("SFX_Enemy_Detonator_Explosion_OneShot"));
         Assert.Equal(1, GameObject.Find("Explosion(Clone)").GetComponent<ParticleSystem>().playCount);
         Assert.True(toucher != null);
+
+        var dud = Enemy(1, 3, Attack.EXPLODE, ("attackRange", 99f), ("attackCooldown", 0.3f));
+        EngineHost.Steps(2);
+        dud.assignDamage(9, -1);
+        EngineHost.Run(0.5f);
+        Assert.Equal(1, Sounds("SFX_Enemy_Detonator_Explosion_OneShot"));
     }
 }
