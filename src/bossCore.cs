@@ -100,8 +100,9 @@ public class BossCore : MonoBehaviour{
             Debug.Log("Boss is dead! " );
         }
         // The threshold drops each phase, e.g. total 100, 33 per phase: phase 1 ends at 67 or
-        // below and phase 2 at 34. Only one phase advances per hit.
-        if(currentHealth <= (totalHealth - (healthPerPhase*currentPhase))){
+        // below and phase 2 at 34. Only one phase advances per hit, and none past the last, so the
+        // remainder of the division stays in the last phase (phase 3 lasts from 34 to the kill).
+        if(currentPhase < phaseAttacks.Length && currentHealth <= (totalHealth - (healthPerPhase*currentPhase))){
             currentPhase += 1;
         }
     }

@@ -347,7 +347,7 @@ public class BossesTests
     [Fact]
     public void BossCore_NoRepeatUnlessAlone_AndPhaseThresholds()
     {
-        var core = Boss(90, 0.1f, new[] { 2, 0 }, new[] { 3 }, new[] { 4, 5 });
+        var core = Boss(91, 0.1f, new[] { 2, 0 }, new[] { 3 }, new[] { 4, 5 });
         var played = core.animator.Triggers;
         EngineHost.Steps(50);
         Assert.True(played.Count >= 8);
@@ -370,6 +370,13 @@ public class BossesTests
         Assert.Equal("LittleStomp", played[0]);
         Assert.All(played.Skip(1), t => Assert.Contains(t, new[] { "SpawnEnemies", "SpawnTurret" }));
         Assert.All(played.Skip(2), (t, i) => Assert.NotEqual(played[i + 1], t));
+
+        // At 1 health, the remainder of 91 / 3, the last phase still plays.
+        Shoot(core, 30);
+        played.Clear();
+        EngineHost.Steps(20);
+        Assert.NotEmpty(played);
+        Assert.All(played, t => Assert.Contains(t, new[] { "SpawnEnemies", "SpawnTurret" }));
     }
 
     [Fact]
