@@ -76,6 +76,8 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	public float chinGunBulletTimeSpacing = 0.5f;
 	[Tooltip("Current wait time before next bullet.")]
 	float currentTimeBeforeNextBullet;
+	// Bullets fired so far in the current Chin Gun Attack.
+	int chinGunBulletsFired;
     #endregion
     #region Laser Beam
     [Header("Laser Beam Vars")]
@@ -268,58 +270,75 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	{
 		if (secondsLeftToWait <= 0)
 		{
-            Debug.Log("Chin Gun Called");
-
-			// Clear targetable players
-			targetablePlayers.Clear();
-
-			// Add players to the list of targetable players
-			if(GameObject.FindGameObjectWithTag("p1"))
+			if (targetedPlayer == null)
 			{
-				targetablePlayers.Add(GameObject.FindGameObjectWithTag("p1").GetComponentInChildren<PlayerController>());
-			}
-            if (GameObject.FindGameObjectWithTag("p2"))
-            {
-				targetablePlayers.Add(GameObject.FindGameObjectWithTag("p2").GetComponentInChildren<PlayerController>());
-			}
-            if (GameObject.FindGameObjectWithTag("p3"))
-            {
-				targetablePlayers.Add (GameObject.FindGameObjectWithTag("p3").GetComponentInChildren<PlayerController>());
-			}
-            if (GameObject.FindGameObjectWithTag("p4"))
-            {
-				targetablePlayers.Add (GameObject.FindGameObjectWithTag("p4").GetComponentInChildren<PlayerController>());
+				Debug.Log("Chin Gun Called");
+
+				// Clear targetable players
+				targetablePlayers.Clear();
+
+				// Add players to the list of targetable players
+				if(GameObject.FindGameObjectWithTag("p1"))
+				{
+					targetablePlayers.Add(GameObject.FindGameObjectWithTag("p1").GetComponentInChildren<PlayerController>());
+				}
+				if (GameObject.FindGameObjectWithTag("p2"))
+				{
+					targetablePlayers.Add(GameObject.FindGameObjectWithTag("p2").GetComponentInChildren<PlayerController>());
+				}
+				if (GameObject.FindGameObjectWithTag("p3"))
+				{
+					targetablePlayers.Add (GameObject.FindGameObjectWithTag("p3").GetComponentInChildren<PlayerController>());
+				}
+				if (GameObject.FindGameObjectWithTag("p4"))
+				{
+					targetablePlayers.Add (GameObject.FindGameObjectWithTag("p4").GetComponentInChildren<PlayerController>());
+				}
+
+				// With no player to target, the attack is over
+				if (targetablePlayers.Count == 0)
+				{
+					secondsLeftToWait = waitTime;
+					currentAttack = Attacks.Idle;
+					return;
+				}
+
+				// Pick a player to target from the targetable players
+				targetedPlayer = targetablePlayers[Random.Range(0, targetablePlayers.Count)];
+
+				// Wait for "targeting processing time"
+				currentTimeUntilFire = chinGunTargetingTime;
 			}
 
-			// Pick a player to target from the targetable players
-			targetedPlayer = targetablePlayers[Random.Range(0, targetablePlayers.Count)];
-
-			// Wait for "targeting processing time"
-			currentTimeUntilFire = chinGunTargetingTime;
-			while(currentTimeUntilFire > 0)
-            {
+			// The waits count down a frame at a time: first the targeting time, then the spacing after each bullet
+			if (currentTimeUntilFire > 0)
+			{
 				currentTimeUntilFire -= Time.deltaTime;
-            }
-			
-			for (int i = 0; i < chinGunBulletCount; i++)
-            {
+			}
+			else if (currentTimeBeforeNextBullet > 0)
+			{
+				currentTimeBeforeNextBullet -= Time.deltaTime;
+			}
+			else if (chinGunBulletsFired < chinGunBulletCount)
+			{
 				// Instantiate a bullet
 				GameObject chinGunBullet = Instantiate(bulletPrefab, bulletSpawnPoint);
 				chinGunBulletForce = ((targetedPlayer).transform.position - chinGunBullet.transform.position);
 				var chinGunForceComponent = chinGunBullet.GetComponent<Rigidbody>();
 				chinGunForceComponent.AddForce(chinGunBulletForce * chinGunBulletSpeed, ForceMode.Force);
+				chinGunBulletsFired++;
 
 				// wait for the time in-between bullets spacing
 				currentTimeBeforeNextBullet = chinGunBulletTimeSpacing;
-				while(currentTimeBeforeNextBullet > 0)
-                {
-					currentTimeBeforeNextBullet -= Time.deltaTime;
-                }
 			}
-
-			secondsLeftToWait = waitTime;
-			currentAttack = Attacks.Idle;
-        }
+			else
+			{
+				targetedPlayer = null;
+				chinGunBulletsFired = 0;
+				secondsLeftToWait = waitTime;
+				currentAttack = Attacks.Idle;
+			}
+		}
 		else
 			secondsLeftToWait -= Time.deltaTime;
 	}

@@ -328,10 +328,20 @@ public class BossesTests
         });
         var logs = new List<string>();
         Application.logMessageReceived += (m, s, t) => logs.Add(t + " " + m);
-        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun }, Attacking(() => boss.currentAttack, 200));
+        // The chin gun aims for 0.45 s before its first shell and waits 0.5 s after each, over the frames.
+        float aimed = 0;
+        int shots = 0, calls = 0;
+        void Each()
+        {
+            int now = boss.bulletSpawnPoint.childCount, c = logs.Count(l => l == "Log Chin Gun Called");
+            if (c > calls) aimed = Time.time;
+            if (now > shots) { Assert.Equal(shots + 1, now); Assert.True(Time.time - aimed >= 0.45f); aimed = Time.time; }
+            (shots, calls) = (now, c);
+        }
+        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun }, Attacking(() => boss.currentAttack, 200, Each));
         Assert.Equal(3, lives.lives);
         boss.currentPhase = StardustDestroyerAttacks.BossPhase.PhaseTwo;
-        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun, Dust.BeamLaser }, Attacking(() => boss.currentAttack, 400));
+        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun, Dust.BeamLaser }, Attacking(() => boss.currentAttack, 400, Each));
 
         Assert.DoesNotContain(logs, l => l.StartsWith("Error"));
         Assert.NotEmpty(boss.missleSpawnPoint);
