@@ -51,6 +51,8 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	[Tooltip("How fast are missles going. This var is measured in float.")]
 	public float missleSpeed;
 	private float wait;
+	// The missles of the current swarm, launched and waiting to be sent towards the player.
+	private List<Rigidbody> swarm = new List<Rigidbody>();
 	#endregion
 	#region Chin Gun Variables
 	[Header("Chin Gun Vars")]
@@ -102,6 +104,7 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	// Start is called before the first frame update
 	void Start()
     {
+		wait = timeToWait;
 		laserLine = GetComponent<LineRenderer>();
 
 		if (laserLine == null)
@@ -208,54 +211,64 @@ public class StardustDestroyerAttacks : MonoBehaviour
 			// If Phase One
 			if (currentPhase == BossPhase.PhaseOne)
 			{
-				// For missle amount
-				for (int i = 0; i < missleAmount; i++)
+				// For missle amount not yet launched in this swarm
+				for (int i = swarm.Count; i < missleAmount; i++)
 				{
 					// Make an instantiated copy and a storage for the rigidbody
 					GameObject missleStorage = Instantiate(missle, missleSpawnPoint);
 					var missleStorageFall = missleStorage.GetComponent<Rigidbody>();
 					// Then add a force to it
 					missleStorageFall.AddForce(missleSpeed * Time.deltaTime * Vector3.up);
-					// Wait for timeToWait and if you hit 0
-					if (wait < 0)
+					swarm.Add(missleStorageFall);
+				}
+				// Wait for timeToWait and if you hit 0
+				if (wait < 0)
+				{
+					// Send missles down, towards the player
+					Vector3 playerPosition = GameObject.FindGameObjectWithTag("Player").transform.position;
+					foreach (Rigidbody missleStorageFall in swarm)
 					{
-						// Send missles down
 						missleStorageFall.velocity = Vector3.zero;
-						Vector3 playerPosition = GameObject.FindGameObjectWithTag("Player").transform.position;
-						missleStorage.transform.position -= playerPosition * missleSpeed;
-						// Reset Wait
-						wait = timeToWait;
-						// Reset waiting for boss timer
-						secondsLeftToWait = waitTime;
-						currentAttack = Attacks.Idle;
+						missleStorageFall.AddForce((playerPosition - missleStorageFall.position).normalized * missleSpeed, ForceMode.Impulse);
 					}
-					else
-					{
-						wait -= Time.deltaTime;
-					}
+					swarm.Clear();
+					// Reset Wait
+					wait = timeToWait;
+					// Reset waiting for boss timer
+					secondsLeftToWait = waitTime;
+					currentAttack = Attacks.Idle;
+				}
+				else
+				{
+					wait -= Time.deltaTime;
 				}
 			}
 			// If not Phase One
 			else
 			{
-				for (int i = 0; i < missleAmount+1; i++)
+				for (int i = swarm.Count; i < missleAmount+1; i++)
 				{
 					GameObject missleStorage = Instantiate(missle, missleSpawnPoint);
 					var missleStorageFall = missleStorage.GetComponent<Rigidbody>();
 					missleStorageFall.AddForce(missleSpeed * Time.deltaTime * Vector3.up);
-					if (wait < 0)
+					swarm.Add(missleStorageFall);
+				}
+				if (wait < 0)
+				{
+					Vector3 playerPosition = GameObject.FindGameObjectWithTag("Player").transform.position;
+					foreach (Rigidbody missleStorageFall in swarm)
 					{
 						missleStorageFall.velocity = Vector3.zero;
-						Vector3 playerPosition = GameObject.FindGameObjectWithTag("Player").transform.position;
-						missleStorage.transform.position -= playerPosition * missleSpeed;
-						wait = timeToWait;
-						secondsLeftToWait = waitTime;
-						currentAttack = Attacks.Idle;
+						missleStorageFall.AddForce((playerPosition - missleStorageFall.position).normalized * missleSpeed, ForceMode.Impulse);
 					}
-					else
-					{
-						wait -= Time.deltaTime;
-					}
+					swarm.Clear();
+					wait = timeToWait;
+					secondsLeftToWait = waitTime;
+					currentAttack = Attacks.Idle;
+				}
+				else
+				{
+					wait -= Time.deltaTime;
 				}
 			}
 		}

@@ -341,10 +341,13 @@ public class BossesTests
         Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun }, Attacking(() => boss.currentAttack, 200, Each));
         Assert.Equal(3, lives.lives);
         boss.currentPhase = StardustDestroyerAttacks.BossPhase.PhaseTwo;
-        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun, Dust.BeamLaser }, Attacking(() => boss.currentAttack, 400, Each));
+        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun, Dust.BeamLaser }, Attacking(() => boss.currentAttack, 600, Each));
 
         Assert.DoesNotContain(logs, l => l.StartsWith("Error"));
+        for (int i = 0; i < 100 && boss.currentAttack != Dust.Idle; i++) EngineHost.Step();
+        // Every missile of a swarm is sent towards the player (at x -2).
         Assert.NotEmpty(boss.missleSpawnPoint);
+        Assert.All(boss.missleSpawnPoint.Cast<Transform>(), m => Assert.True(m.GetComponent<Rigidbody>().velocity.x < 0));
         var shells = boss.bulletSpawnPoint.Cast<Transform>().ToArray();
         Assert.Equal(2 * logs.Count(l => l == "Log Chin Gun Called"), shells.Length);
         Assert.All(shells, b => Assert.True(b.GetComponent<Rigidbody>().velocity.x < 0));
