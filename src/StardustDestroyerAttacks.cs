@@ -392,7 +392,7 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	{
 		Vector3 direction = transform.TransformDirection(Vector3.left) * maxDistance;
 		Debug.DrawRay(transform.position, direction, Color.red);
-		hits = Physics.RaycastAll(transform.position, direction);
+		hits = Physics.RaycastAll(transform.position, direction, maxDistance);
 		for (int i= 0; i < hits.Length; i++)
 		{
 			RaycastHit hit = hits[i];
@@ -402,7 +402,8 @@ public class StardustDestroyerAttacks : MonoBehaviour
 			}
 			else
 			{
-				return;
+				// Other colliders do not stop the beam
+				continue;
 			}
 		}
 	}

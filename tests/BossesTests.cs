@@ -325,6 +325,10 @@ public class BossesTests
             boss.startPoint = boss.transform;
             boss.endPoint = new GameObject("Beam End").transform;
             boss.endPoint.position = new Vector3(-5, 0.25f, 0);
+            // A trigger on the beam's way to the player does not shield it.
+            var zone = new GameObject("Zone").AddComponent<BoxCollider>();
+            zone.isTrigger = true;
+            zone.transform.position = new Vector3(1, 0.25f, 0);
         });
         var logs = new List<string>();
         Application.logMessageReceived += (m, s, t) => logs.Add(t + " " + m);
@@ -340,6 +344,11 @@ public class BossesTests
         }
         Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun }, Attacking(() => boss.currentAttack, 200, Each));
         Assert.Equal(3, lives.lives);
+        // The beam reaches maxDistance and no further.
+        boss.maxDistance = 4;
+        boss.LightRay();
+        Assert.Equal(3, lives.lives);
+        boss.maxDistance = 10;
         boss.currentPhase = StardustDestroyerAttacks.BossPhase.PhaseTwo;
         Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun, Dust.BeamLaser }, Attacking(() => boss.currentAttack, 600, Each));
 
