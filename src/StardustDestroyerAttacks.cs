@@ -105,6 +105,7 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	void Start()
     {
 		wait = timeToWait;
+		currentTime = laserTimeUp;
 		laserLine = GetComponent<LineRenderer>();
 
 		if (laserLine == null)
