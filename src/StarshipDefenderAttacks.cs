@@ -68,6 +68,8 @@ public class StarshipDefenderAttacks : MonoBehaviour
 	[Tooltip("The amount of times that the UI will 'blink' or 'flash' before the car is launched the the warning finishes." +
 		"This will most likly get deleted as it is not currently in use.")]
 	public int numOfFlash = 5;
+	// The side of the current hit and run, 0 until it is picked.
+	private int hitAndRunSide;
 	#endregion
 
 	#region Enemy and Object Drop Variables
@@ -257,7 +259,13 @@ public class StarshipDefenderAttacks : MonoBehaviour
 		{
             Debug.Log("Hit and Run called");
 
-            switch (Random.Range(1, 3))
+			// Each hit and run picks its side once and warns on it for uiTimeUp before the launch
+			if (hitAndRunSide == 0)
+			{
+				hitAndRunSide = Random.Range(1, 3);
+				uiCurrentTime = uiTimeUp;
+			}
+            switch (hitAndRunSide)
             {
                 #region Left Side case
                 case 1:
@@ -276,6 +284,7 @@ public class StarshipDefenderAttacks : MonoBehaviour
 							leftSideWarning.color = Color.clear;
 							secondsLeftToWait = waitTime;
 							uiCurrentTime = uiTimeUp;
+							hitAndRunSide = 0;
 							currentAttack = Attacks.Idle;
 						}
                     }
@@ -305,6 +314,7 @@ public class StarshipDefenderAttacks : MonoBehaviour
 							rightSideWarning.color = Color.clear;
 							secondsLeftToWait = waitTime;
 							uiCurrentTime = uiTimeUp;
+							hitAndRunSide = 0;
 							currentAttack = Attacks.Idle;
 						}
 					}

@@ -276,7 +276,16 @@ public class BossesTests
         var logs = new List<string>();
         Application.logMessageReceived += (m, s, t) => logs.Add(m);
         bool warned = false;
-        var seen = Attacking(() => boss.currentAttack, 300, () => warned |= boss.leftSideWarning.color == Color.red || boss.rightSideWarning.color == Color.red);
+        int left = 0, right = 0, side = 0;
+        var seen = Attacking(() => boss.currentAttack, 300, () =>
+        {
+            // Each car leaves from the side warned before it (1 left, 2 right).
+            int l = boss.leftCarSpawner.transform.childCount, r = boss.rightCarSpawner.transform.childCount;
+            if (l + r > left + right) { Assert.Equal(l > left ? 1 : 2, side); side = 0; }
+            (left, right) = (l, r);
+            side = boss.leftSideWarning.color == Color.red ? 1 : boss.rightSideWarning.color == Color.red ? 2 : side;
+            warned |= side != 0;
+        });
         Assert.Equal(new[] { Attack.Idle, Attack.MiniStomp, Attack.HitandRun, Attack.DropEnemies }, seen);
         Assert.True(warned);
         var cars = All("Car(Clone)");
