@@ -51,6 +51,8 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	[Tooltip("How fast are missles going. This var is measured in float.")]
 	public float missleSpeed;
 	private float wait;
+	// The missles of the current swarm, launched and waiting to be sent towards the player.
+	private List<Rigidbody> swarm = new List<Rigidbody>();
 	#endregion
 	#region Chin Gun Variables
 	[Header("Chin Gun Vars")]
@@ -76,6 +78,8 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	public float chinGunBulletTimeSpacing = 0.5f;
 	[Tooltip("Current wait time before next bullet.")]
 	float currentTimeBeforeNextBullet;
+	// Bullets fired so far in the current Chin Gun Attack.
+	int chinGunBulletsFired;
     #endregion
     #region Laser Beam
     [Header("Laser Beam Vars")]
@@ -100,6 +104,8 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	// Start is called before the first frame update
 	void Start()
     {
+		wait = timeToWait;
+		currentTime = laserTimeUp;
 		laserLine = GetComponent<LineRenderer>();
 
 		if (laserLine == null)
@@ -206,54 +212,64 @@ public class StardustDestroyerAttacks : MonoBehaviour
 			// If Phase One
 			if (currentPhase == BossPhase.PhaseOne)
 			{
-				// For missle amount
-				for (int i = 0; i < missleAmount; i++)
+				// For missle amount not yet launched in this swarm
+				for (int i = swarm.Count; i < missleAmount; i++)
 				{
 					// Make an instantiated copy and a storage for the rigidbody
 					GameObject missleStorage = Instantiate(missle, missleSpawnPoint);
 					var missleStorageFall = missleStorage.GetComponent<Rigidbody>();
 					// Then add a force to it
 					missleStorageFall.AddForce(missleSpeed * Time.deltaTime * Vector3.up);
-					// Wait for timeToWait and if you hit 0
-					if (wait < 0)
+					swarm.Add(missleStorageFall);
+				}
+				// Wait for timeToWait and if you hit 0
+				if (wait < 0)
+				{
+					// Send missles down, towards the player
+					Vector3 playerPosition = GameObject.FindGameObjectWithTag("Player").transform.position;
+					foreach (Rigidbody missleStorageFall in swarm)
 					{
-						// Send missles down
 						missleStorageFall.velocity = Vector3.zero;
-						Vector3 playerPosition = GameObject.FindGameObjectWithTag("Player").transform.position;
-						missleStorage.transform.position -= playerPosition * missleSpeed;
-						// Reset Wait
-						wait = timeToWait;
-						// Reset waiting for boss timer
-						secondsLeftToWait = waitTime;
-						currentAttack = Attacks.Idle;
+						missleStorageFall.AddForce((playerPosition - missleStorageFall.position).normalized * missleSpeed, ForceMode.Impulse);
 					}
-					else
-					{
-						wait -= Time.deltaTime;
-					}
+					swarm.Clear();
+					// Reset Wait
+					wait = timeToWait;
+					// Reset waiting for boss timer
+					secondsLeftToWait = waitTime;
+					currentAttack = Attacks.Idle;
+				}
+				else
+				{
+					wait -= Time.deltaTime;
 				}
 			}
 			// If not Phase One
 			else
 			{
-				for (int i = 0; i < missleAmount+1; i++)
+				for (int i = swarm.Count; i < missleAmount+1; i++)
 				{
 					GameObject missleStorage = Instantiate(missle, missleSpawnPoint);
 					var missleStorageFall = missleStorage.GetComponent<Rigidbody>();
 					missleStorageFall.AddForce(missleSpeed * Time.deltaTime * Vector3.up);
-					if (wait < 0)
+					swarm.Add(missleStorageFall);
+				}
+				if (wait < 0)
+				{
+					Vector3 playerPosition = GameObject.FindGameObjectWithTag("Player").transform.position;
+					foreach (Rigidbody missleStorageFall in swarm)
 					{
 						missleStorageFall.velocity = Vector3.zero;
-						Vector3 playerPosition = GameObject.FindGameObjectWithTag("Player").transform.position;
-						missleStorage.transform.position -= playerPosition * missleSpeed;
-						wait = timeToWait;
-						secondsLeftToWait = waitTime;
-						currentAttack = Attacks.Idle;
+						missleStorageFall.AddForce((playerPosition - missleStorageFall.position).normalized * missleSpeed, ForceMode.Impulse);
 					}
-					else
-					{
-						wait -= Time.deltaTime;
-					}
+					swarm.Clear();
+					wait = timeToWait;
+					secondsLeftToWait = waitTime;
+					currentAttack = Attacks.Idle;
+				}
+				else
+				{
+					wait -= Time.deltaTime;
 				}
 			}
 		}
@@ -268,58 +284,75 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	{
 		if (secondsLeftToWait <= 0)
 		{
-            Debug.Log("Chin Gun Called");
-
-			// Clear targetable players
-			targetablePlayers.Clear();
-
-			// Add players to the list of targetable players
-			if(GameObject.FindGameObjectWithTag("p1"))
+			if (targetedPlayer == null)
 			{
-				targetablePlayers.Add(GameObject.FindGameObjectWithTag("p1").GetComponentInChildren<PlayerController>());
-			}
-            if (GameObject.FindGameObjectWithTag("p2"))
-            {
-				targetablePlayers.Add(GameObject.FindGameObjectWithTag("p2").GetComponentInChildren<PlayerController>());
-			}
-            if (GameObject.FindGameObjectWithTag("p3"))
-            {
-				targetablePlayers.Add (GameObject.FindGameObjectWithTag("p3").GetComponentInChildren<PlayerController>());
-			}
-            if (GameObject.FindGameObjectWithTag("p4"))
-            {
-				targetablePlayers.Add (GameObject.FindGameObjectWithTag("p4").GetComponentInChildren<PlayerController>());
+				Debug.Log("Chin Gun Called");
+
+				// Clear targetable players
+				targetablePlayers.Clear();
+
+				// Add players to the list of targetable players
+				if(GameObject.FindGameObjectWithTag("p1"))
+				{
+					targetablePlayers.Add(GameObject.FindGameObjectWithTag("p1").GetComponentInChildren<PlayerController>());
+				}
+				if (GameObject.FindGameObjectWithTag("p2"))
+				{
+					targetablePlayers.Add(GameObject.FindGameObjectWithTag("p2").GetComponentInChildren<PlayerController>());
+				}
+				if (GameObject.FindGameObjectWithTag("p3"))
+				{
+					targetablePlayers.Add (GameObject.FindGameObjectWithTag("p3").GetComponentInChildren<PlayerController>());
+				}
+				if (GameObject.FindGameObjectWithTag("p4"))
+				{
+					targetablePlayers.Add (GameObject.FindGameObjectWithTag("p4").GetComponentInChildren<PlayerController>());
+				}
+
+				// With no player to target, the attack is over
+				if (targetablePlayers.Count == 0)
+				{
+					secondsLeftToWait = waitTime;
+					currentAttack = Attacks.Idle;
+					return;
+				}
+
+				// Pick a player to target from the targetable players
+				targetedPlayer = targetablePlayers[Random.Range(0, targetablePlayers.Count)];
+
+				// Wait for "targeting processing time"
+				currentTimeUntilFire = chinGunTargetingTime;
 			}
 
-			// Pick a player to target from the targetable players
-			targetedPlayer = targetablePlayers[Random.Range(0, targetablePlayers.Count)];
-
-			// Wait for "targeting processing time"
-			currentTimeUntilFire = chinGunTargetingTime;
-			while(currentTimeUntilFire > 0)
-            {
+			// The waits count down a frame at a time: first the targeting time, then the spacing after each bullet
+			if (currentTimeUntilFire > 0)
+			{
 				currentTimeUntilFire -= Time.deltaTime;
-            }
-			
-			for (int i = 0; i < chinGunBulletCount; i++)
-            {
+			}
+			else if (currentTimeBeforeNextBullet > 0)
+			{
+				currentTimeBeforeNextBullet -= Time.deltaTime;
+			}
+			else if (chinGunBulletsFired < chinGunBulletCount)
+			{
 				// Instantiate a bullet
 				GameObject chinGunBullet = Instantiate(bulletPrefab, bulletSpawnPoint);
 				chinGunBulletForce = ((targetedPlayer).transform.position - chinGunBullet.transform.position);
 				var chinGunForceComponent = chinGunBullet.GetComponent<Rigidbody>();
 				chinGunForceComponent.AddForce(chinGunBulletForce * chinGunBulletSpeed, ForceMode.Force);
+				chinGunBulletsFired++;
 
 				// wait for the time in-between bullets spacing
 				currentTimeBeforeNextBullet = chinGunBulletTimeSpacing;
-				while(currentTimeBeforeNextBullet > 0)
-                {
-					currentTimeBeforeNextBullet -= Time.deltaTime;
-                }
 			}
-
-			secondsLeftToWait = waitTime;
-			currentAttack = Attacks.Idle;
-        }
+			else
+			{
+				targetedPlayer = null;
+				chinGunBulletsFired = 0;
+				secondsLeftToWait = waitTime;
+				currentAttack = Attacks.Idle;
+			}
+		}
 		else
 			secondsLeftToWait -= Time.deltaTime;
 	}
@@ -360,7 +393,7 @@ public class StardustDestroyerAttacks : MonoBehaviour
 	{
 		Vector3 direction = transform.TransformDirection(Vector3.left) * maxDistance;
 		Debug.DrawRay(transform.position, direction, Color.red);
-		hits = Physics.RaycastAll(transform.position, direction);
+		hits = Physics.RaycastAll(transform.position, direction, maxDistance);
 		for (int i= 0; i < hits.Length; i++)
 		{
 			RaycastHit hit = hits[i];
@@ -370,7 +403,8 @@ public class StardustDestroyerAttacks : MonoBehaviour
 			}
 			else
 			{
-				return;
+				// Other colliders do not stop the beam
+				continue;
 			}
 		}
 	}

@@ -276,7 +276,16 @@ public class BossesTests
         var logs = new List<string>();
         Application.logMessageReceived += (m, s, t) => logs.Add(m);
         bool warned = false;
-        var seen = Attacking(() => boss.currentAttack, 300, () => warned |= boss.leftSideWarning.color == Color.red || boss.rightSideWarning.color == Color.red);
+        int left = 0, right = 0, side = 0;
+        var seen = Attacking(() => boss.currentAttack, 300, () =>
+        {
+            // Each car leaves from the side warned before it (1 left, 2 right).
+            int l = boss.leftCarSpawner.transform.childCount, r = boss.rightCarSpawner.transform.childCount;
+            if (l + r > left + right) { Assert.Equal(l > left ? 1 : 2, side); side = 0; }
+            (left, right) = (l, r);
+            side = boss.leftSideWarning.color == Color.red ? 1 : boss.rightSideWarning.color == Color.red ? 2 : side;
+            warned |= side != 0;
+        });
         Assert.Equal(new[] { Attack.Idle, Attack.MiniStomp, Attack.HitandRun, Attack.DropEnemies }, seen);
         Assert.True(warned);
         var cars = All("Car(Clone)");
@@ -325,16 +334,38 @@ public class BossesTests
             boss.startPoint = boss.transform;
             boss.endPoint = new GameObject("Beam End").transform;
             boss.endPoint.position = new Vector3(-5, 0.25f, 0);
+            // A trigger on the beam's way to the player does not shield it.
+            var zone = new GameObject("Zone").AddComponent<BoxCollider>();
+            zone.isTrigger = true;
+            zone.transform.position = new Vector3(1, 0.25f, 0);
         });
         var logs = new List<string>();
         Application.logMessageReceived += (m, s, t) => logs.Add(t + " " + m);
-        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun }, Attacking(() => boss.currentAttack, 200));
+        // The chin gun aims for 0.45 s before its first shell and waits 0.5 s after each, over the frames.
+        float aimed = 0;
+        int shots = 0, calls = 0;
+        void Each()
+        {
+            int now = boss.bulletSpawnPoint.childCount, c = logs.Count(l => l == "Log Chin Gun Called");
+            if (c > calls) aimed = Time.time;
+            if (now > shots) { Assert.Equal(shots + 1, now); Assert.True(Time.time - aimed >= 0.45f); aimed = Time.time; }
+            (shots, calls) = (now, c);
+        }
+        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun }, Attacking(() => boss.currentAttack, 200, Each));
         Assert.Equal(3, lives.lives);
+        // The beam reaches maxDistance and no further.
+        boss.maxDistance = 4;
+        boss.LightRay();
+        Assert.Equal(3, lives.lives);
+        boss.maxDistance = 10;
         boss.currentPhase = StardustDestroyerAttacks.BossPhase.PhaseTwo;
-        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun, Dust.BeamLaser }, Attacking(() => boss.currentAttack, 400));
+        Assert.Equal(new[] { Dust.Idle, Dust.MissleSwarm, Dust.ChinGun, Dust.BeamLaser }, Attacking(() => boss.currentAttack, 600, Each));
 
         Assert.DoesNotContain(logs, l => l.StartsWith("Error"));
+        for (int i = 0; i < 100 && boss.currentAttack != Dust.Idle; i++) EngineHost.Step();
+        // Every missile of a swarm is sent towards the player (at x -2).
         Assert.NotEmpty(boss.missleSpawnPoint);
+        Assert.All(boss.missleSpawnPoint.Cast<Transform>(), m => Assert.True(m.GetComponent<Rigidbody>().velocity.x < 0));
         var shells = boss.bulletSpawnPoint.Cast<Transform>().ToArray();
         Assert.Equal(2 * logs.Count(l => l == "Log Chin Gun Called"), shells.Length);
         Assert.All(shells, b => Assert.True(b.GetComponent<Rigidbody>().velocity.x < 0));
@@ -347,7 +378,7 @@ public class BossesTests
     [Fact]
     public void BossCore_NoRepeatUnlessAlone_AndPhaseThresholds()
     {
-        var core = Boss(90, 0.1f, new[] { 2, 0 }, new[] { 3 }, new[] { 4, 5 });
+        var core = Boss(91, 0.1f, new[] { 2, 0 }, new[] { 3 }, new[] { 4, 5 });
         var played = core.animator.Triggers;
         EngineHost.Steps(50);
         Assert.True(played.Count >= 8);
@@ -370,6 +401,13 @@ public class BossesTests
         Assert.Equal("LittleStomp", played[0]);
         Assert.All(played.Skip(1), t => Assert.Contains(t, new[] { "SpawnEnemies", "SpawnTurret" }));
         Assert.All(played.Skip(2), (t, i) => Assert.NotEqual(played[i + 1], t));
+
+        // At 1 health, the remainder of 91 / 3, the last phase still plays.
+        Shoot(core, 30);
+        played.Clear();
+        EngineHost.Steps(20);
+        Assert.NotEmpty(played);
+        Assert.All(played, t => Assert.Contains(t, new[] { "SpawnEnemies", "SpawnTurret" }));
     }
 
     [Fact]
