@@ -27,11 +27,13 @@ public class GrenadeBehavour : MonoBehaviour
     private ParticleSystem grenadeSFX;
 
     /// <summary>
-    /// Reads grenade fields before the null check below, so a missing Grenade asset throws here and
-    /// the check never logs.
+    /// A missing Grenade asset is logged before its fields are read.
     /// </summary>
     void Start()
     {
+        if(grenade == null){
+            Debug.LogError("There is no grenade set for the script's use. Set a grenade scriptable object. For help contact Jordan K. over discord.");
+        }
         //Sets the grenadeTimer for the life of the grenade. 
         currentTime = grenade.grenadeTimer;
         //Grabs the particle system that is in the grenade scriptable object.
@@ -42,9 +44,6 @@ public class GrenadeBehavour : MonoBehaviour
         rb = GetComponent<Rigidbody>();
         
 
-        if(grenade == null){
-            Debug.LogError("There is no grenade set for the script's use. Set a grenade scriptable object. For help contact Jordan K. over discord.");
-        }
         if(grenadeSFX == null){
             Debug.LogError("There is no particle system attached to " + gameObject.name + " please attach the BIGBOOM\' to " + gameObject.name 
             + " to get rid of this error. For help contact Jordan K. over discord.");
@@ -54,12 +53,12 @@ public class GrenadeBehavour : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Counts the fuse down by frame time; once it reaches zero or below, every later frame
-        // calls GrenadeBoom.
+        // Counts the fuse down by frame time; once it reaches zero or below, the next frame calls
+        // GrenadeBoom, which hides the mesh, so the grenade blows up once.
         if(currentTime > 0){
             currentTime -= Time.deltaTime;
         }
-        else if (currentTime <= 0){
+        else if (currentTime <= 0 && mr.enabled){
             GrenadeBoom();
         }
     }

@@ -322,6 +322,7 @@ public class WeaponsTests
 
         Assert.True(Until(() => grenade == null, 100));
         var blast = GameObject.Find("Grenade Blast(Clone)");
+        Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == blast.name);
         Assert.Equal(100, blast.GetComponent<ParticleSystem>().emitted);
         Assert.True(blast.transform.position.x > 0);
         EngineHost.Steps(38);
