@@ -222,8 +222,8 @@ public class StardustDestroyerAttacks : MonoBehaviour
 					missleStorageFall.AddForce(missleSpeed * Time.deltaTime * Vector3.up);
 					swarm.Add(missleStorageFall);
 				}
-				// Wait for timeToWait and if you hit 0
-				if (wait < 0)
+				// Wait for timeToWait and if you hit 0, and for a player to aim at
+				if (wait < 0 && GameObject.FindGameObjectWithTag("Player"))
 				{
 					// Send missles down, towards the player
 					Vector3 playerPosition = GameObject.FindGameObjectWithTag("Player").transform.position;
@@ -254,7 +254,7 @@ public class StardustDestroyerAttacks : MonoBehaviour
 					missleStorageFall.AddForce(missleSpeed * Time.deltaTime * Vector3.up);
 					swarm.Add(missleStorageFall);
 				}
-				if (wait < 0)
+				if (wait < 0 && GameObject.FindGameObjectWithTag("Player"))
 				{
 					Vector3 playerPosition = GameObject.FindGameObjectWithTag("Player").transform.position;
 					foreach (Rigidbody missleStorageFall in swarm)
