@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tooltip = UnityEngine.TooltipAttribute;
 using System;
 
 public class AudioManager : MonoBehaviour

@@ -49,13 +49,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    // Two files name the tooltip through `using Tooltip = UnityEngine.TooltipAttribute;` and the rest as plain
-    // [Tooltip]: both forms resolve because the plain name finds Tooltip and the suffixed name finds the
-    // global, non-attribute TooltipAttribute below first, so neither form is ambiguous.
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class Tooltip : Attribute { public Tooltip(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -71,6 +66,3 @@ namespace UnityEngine
         public string menuName { get; set; }
     }
 }
-
-/// <summary>Not an attribute: it keeps the name TooltipAttribute from resolving twice (see UnityEngine.Tooltip).</summary>
-public sealed class TooltipAttribute { TooltipAttribute() { } }
