@@ -62,7 +62,7 @@ public class BulletBehavior : MonoBehaviour
             }
             else if (col.GetComponent<BossHitbox>() != null)
             {
-                col.GetComponent<BossHitbox>().assignDamage((int)bulletType.bulletDamage);
+                col.GetComponent<BossHitbox>().assignDamage(bulletType.bulletDamage);
             }
             else
             {

@@ -262,7 +262,7 @@ public class HotJoinUI : MonoBehaviour
             for(int i = 1; i < 5; i++)
             {
                 //deactivate all players panels
-                transform.Find((i).ToString() + "PlayerPanel").gameObject.SetActive(false);
+                transform.Find(i.ToString() + "PlayerPanel").gameObject.SetActive(false);
 
                 //show inactive players with class display
                 if (players[i-1] == null)
@@ -296,7 +296,7 @@ public class HotJoinUI : MonoBehaviour
     public void UpdateClassPanel(int id, int classId)
     {
         StopCoroutine("HotjoinTimeout");
-        GameObject panel = transform.Find((id).ToString() + "PlayerPanel").gameObject;
+        GameObject panel = transform.Find(id.ToString() + "PlayerPanel").gameObject;
         panel.transform.Find("ClassTex").GetComponent<TextMeshProUGUI>().text = playerClasses[classId].className;
         panel.transform.Find("IconImg").GetComponent<Image>().sprite = playerClasses[classId].classTexture;
     }

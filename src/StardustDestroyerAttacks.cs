@@ -337,7 +337,7 @@ public class StardustDestroyerAttacks : MonoBehaviour
 			{
 				// Instantiate a bullet
 				GameObject chinGunBullet = Instantiate(bulletPrefab, bulletSpawnPoint);
-				chinGunBulletForce = ((targetedPlayer).transform.position - chinGunBullet.transform.position);
+				chinGunBulletForce = targetedPlayer.transform.position - chinGunBullet.transform.position;
 				var chinGunForceComponent = chinGunBullet.GetComponent<Rigidbody>();
 				chinGunForceComponent.AddForce(chinGunBulletForce * chinGunBulletSpeed, ForceMode.Force);
 				chinGunBulletsFired++;

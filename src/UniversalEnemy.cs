@@ -205,7 +205,7 @@ public class UniversalEnemy : MonoBehaviour
                     AudioManager.Instance.PlaySFXOneShot3D(transform, shootSound, 1);
                 }
             }
-            await Task.Delay((int)(burstCooldown));
+            await Task.Delay((int)burstCooldown);
             if(this == null){
                 return;
             }
@@ -240,7 +240,7 @@ public class UniversalEnemy : MonoBehaviour
         Debug.Log("Boom");
         AudioManager.Instance.PlaySFX2D("SFX_Enemy_Detonator_Explosion_OneShot");
         if(explosionPrefab != null){
-            Instantiate(explosionPrefab, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z), gameObject.transform.rotation).GetComponent<ParticleSystem>().Play();
+            Instantiate(explosionPrefab, transform.position, transform.rotation).GetComponent<ParticleSystem>().Play();
         }
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, ExplosionSize);
         foreach(Collider col in hitColliders){

@@ -90,7 +90,7 @@ public class cutscene : MonoBehaviour
             video.Play();
             // Casting to int drops the fractional part, so a 12.7-second clip is waited on for 12
             // seconds and then paused just before its end.
-            yield return new WaitForSeconds(((int)video.length));
+            yield return new WaitForSeconds((int)video.length);
             print("video is done");
             BG.SetTrigger("start");
             video.Pause();
