@@ -30,7 +30,6 @@ public class DebugBuild : MonoBehaviour
         
     }
     public void gotoScene(){
-        System.Convert.ToInt32(input);
         // The text must be an integer that is a valid build index.
         sceneToLoad = int.Parse(input);
         

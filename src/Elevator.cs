@@ -30,8 +30,6 @@ public class Elevator : MonoBehaviour
 
     // Update is called once per frame
     void Update() {
-        Vector3 oldPos = transform.position;
-        
         //Set the step to the distance covered since last frame;
         step = Time.deltaTime * elevatorSpeed;
         //If elevator is on, has stops and a positive speed
@@ -55,8 +53,6 @@ public class Elevator : MonoBehaviour
                 nextStop = elevatorStops[i];
             }
         }
-
-        Vector3 changeInPos = oldPos - transform.position;
     }
 
     //When the player lands on the elevator platform

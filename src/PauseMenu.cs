@@ -55,7 +55,6 @@ public class PauseMenu : MonoBehaviour
     }
 
     public void mainMenu(){
-        int currentscene = SceneManager.GetActiveScene().buildIndex;
         Time.timeScale = 1;
         SceneManager.LoadSceneAsync("TitleScreen");
     }
