@@ -401,7 +401,7 @@ public class StarshipDefenderAttacks : MonoBehaviour
 			else if (isEnemyDrop)
 			{
 				if (randomEnemyCount == true)
-					enemiesPerAttack = Random.Range(1, 5);
+					enemiesPerAttack = Random.Range(1, MAXENEMYPERATTACK + 1);
 				// Initialize arrays with the specified size equal to enemies per attack
 				enemiesToSpawn = new GameObject[enemiesPerAttack];
 				enemyTransforms = new Transform[enemiesPerAttack];
