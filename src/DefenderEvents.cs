@@ -75,16 +75,16 @@ public class DefenderEvents : MonoBehaviour
         if(warning != null){
             warning.gameObject.SetActive(true);
                 int flashTimes = 0;
-                float flashDefault = flashLength;
+                float flashInterval = flashLength;
                 // Each cycle is red then clear, with the interval cut to 75% each time; e.g. with
                 // flashLength 0.4 the intervals are 0.4, 0.3, 0.225 and so on.
                 while(flashTimes < numOfFlash){
                     warning.color = Color.red;
-                    yield return new WaitForSeconds(flashDefault);
+                    yield return new WaitForSeconds(flashInterval);
 
                     warning.color = Color.clear;
-                    yield return new WaitForSeconds(flashDefault);
-                    flashDefault = flashDefault*.75f;
+                    yield return new WaitForSeconds(flashInterval);
+                    flashInterval = flashInterval*.75f;
                     flashTimes++;
                 }  
         }
@@ -112,12 +112,12 @@ public class DefenderEvents : MonoBehaviour
     }
 
     IEnumerator startBigStomp(){
-        int x = 1;
+        int middlePosition = 1;
         //since it needs to move to the middle, check if the boss isnt already in the middle
-        if(currentPosition != x){
+        if(currentPosition != middlePosition){
             // Index 1 is the middle position.
-            yield return StartCoroutine(moveBoss(bossPositions[x]));
-            currentPosition = x;
+            yield return StartCoroutine(moveBoss(bossPositions[middlePosition]));
+            currentPosition = middlePosition;
         }
 
         animator.SetTrigger("TriggerBigStomp");

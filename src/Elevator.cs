@@ -19,7 +19,7 @@ public class Elevator : MonoBehaviour
 
     private float step;
 
-    private int i = -1;
+    private int stopIndex = -1;
 
     void Start(){
         //Checks if the elevator is automatic and turns it on
@@ -35,22 +35,22 @@ public class Elevator : MonoBehaviour
         //If elevator is on, has stops and a positive speed
         if (isOn && ((elevatorStops != null) && (elevatorSpeed > 0))) {
             //Set next stop if it has not already been set
-            if (i == -1) {
+            if (stopIndex == -1) {
                 nextStop = elevatorStops[0];
-                i = 0;
+                stopIndex = 0;
             }
             //We check if the elevator is at it's next stop
             else if (transform.position != nextStop) {
                 //Otherwise move one frame closer to it's next stop
                 transform.position = Vector3.MoveTowards(transform.position, nextStop,step);
             } else if (transform.position == nextStop) {
-                //Increment i
-                if ((i+1) != elevatorStops.Length) {
-                    i++;
+                //Increment stopIndex
+                if ((stopIndex+1) != elevatorStops.Length) {
+                    stopIndex++;
                 } else {
-                    i = 0;
+                    stopIndex = 0;
                 }
-                nextStop = elevatorStops[i];
+                nextStop = elevatorStops[stopIndex];
             }
         }
     }

@@ -24,7 +24,7 @@ public class GrenadeBehavour : MonoBehaviour
     private Rigidbody rb;
     
     [Tooltip("This is a reference to the particle system for the grenade object.")]
-    private ParticleSystem grenadeSFX;
+    private ParticleSystem grenadeParticle;
 
     /// <summary>
     /// A missing Grenade asset is logged before its fields are read.
@@ -37,14 +37,14 @@ public class GrenadeBehavour : MonoBehaviour
         //Sets the grenadeTimer for the life of the grenade. 
         currentTime = grenade.grenadeTimer;
         //Grabs the particle system that is in the grenade scriptable object.
-        grenadeSFX = grenade.grenadeParticle;
+        grenadeParticle = grenade.grenadeParticle;
         //Getting the Mesh Renderer on the same layer.
         mr = GetComponent<MeshRenderer>();
         //Getting the RigidBody on the same layer.
         rb = GetComponent<Rigidbody>();
         
 
-        if(grenadeSFX == null){
+        if(grenadeParticle == null){
             Debug.LogError("There is no particle system attached to " + gameObject.name + " please attach the BIGBOOM\' to " + gameObject.name 
             + " to get rid of this error. For help contact Jordan K. over discord.");
         }
@@ -99,7 +99,7 @@ public class GrenadeBehavour : MonoBehaviour
     public void GrenadeVFX(){
         // Spawns a fresh copy of the asset's particle system at the blast point, since the grenade
         // object itself is being destroyed.
-        ParticleSystem explosion = Instantiate(grenadeSFX, transform.position, transform.rotation);
+        ParticleSystem explosion = Instantiate(grenadeParticle, transform.position, transform.rotation);
         explosion.Emit(100);
         // The copy is removed after 0.75 seconds, so longer particle lifetimes get cut off.
         Destroy(explosion.gameObject, 0.75f);

@@ -68,17 +68,17 @@ public class PlayerGrenade : SpecialWeapon
     /// </summary>
     public void ThrowGrenade(){
         //Creating the grenade at the proper time for the grenade spawn point IE. the Hand of the player.
-        GameObject grenade2 = Instantiate(grenade.grenadePrefab, grenadeSpawnPoint.transform);
+        GameObject thrownGrenade = Instantiate(grenade.grenadePrefab, grenadeSpawnPoint.transform);
         //Making the parent Null as if it was opened.
-        grenade2.transform.parent = null;
+        thrownGrenade.transform.parent = null;
         //Rotating the grenade in the direction that it is being thrown.
-        grenade2.transform.Rotate(-grenade.throwAngle, 0, 0);
+        thrownGrenade.transform.Rotate(-grenade.throwAngle, 0, 0);
         //Adding the force to the grenade. Plus the direction where the grenade is being thrown.
-        grenade2.GetComponent<Rigidbody>().AddForce(grenade2.transform.forward * grenade.throwForce);
-        if(grenade2.GetComponent<GrenadeBehavour>() != null){
+        thrownGrenade.GetComponent<Rigidbody>().AddForce(thrownGrenade.transform.forward * grenade.throwForce);
+        if(thrownGrenade.GetComponent<GrenadeBehavour>() != null){
            // Copies the thrower's index onto the grenade so its damage can be credited to this
            // player.
-           grenade2.GetComponent<GrenadeBehavour>().firedByIndex = GetComponent<LivePlayerData>().index; 
+           thrownGrenade.GetComponent<GrenadeBehavour>().firedByIndex = GetComponent<LivePlayerData>().index; 
         }else{
             Debug.LogError("No grenade behavior found", this);
         }

@@ -386,16 +386,16 @@ public class StarshipDefenderAttacks : MonoBehaviour
 			{
 				for (int i = 0; i < spawnLocations.Count; i++)
 				{
-					// Setting a storage var for the ObjectSpawnDropper
-					int objectStorage;
+					// Setting a var for the index of the object to drop
+					int objectIndex;
 					// Assigning the variable to a random number that should fall in between the List's max.
-					objectStorage = Random.Range(0, objectsToDrop.Count/* The length of the list*/);
+					objectIndex = Random.Range(0, objectsToDrop.Count/* The length of the list*/);
 					// Spawning the object with the number provided randomly by the random number generator.
-					GameObject dropSpawner = Instantiate(objectsToDrop[objectStorage], spawnLocations[i]);
-					dropSpawner.GetComponent<Rigidbody>().useGravity = false;
-					dropSpawner.transform.position = spawnLocations[i].position;
-					dropSpawner.transform.parent = null;
-					dropSpawner.GetComponent<Rigidbody>().useGravity = true;
+					GameObject droppedObject = Instantiate(objectsToDrop[objectIndex], spawnLocations[i]);
+					droppedObject.GetComponent<Rigidbody>().useGravity = false;
+					droppedObject.transform.position = spawnLocations[i].position;
+					droppedObject.transform.parent = null;
+					droppedObject.GetComponent<Rigidbody>().useGravity = true;
 				}
 			}
 			else if (isEnemyDrop)

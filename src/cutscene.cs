@@ -50,7 +50,7 @@ public class cutscene : MonoBehaviour
         // assign the camera to the video player
        video.targetCamera = GameObject.Find("Camera Brain").GetComponent<Camera>();
 
-        LoadingVolume = GetComponentInParent<LoadingVolume>();
+        loadingVolume = GetComponentInParent<LoadingVolume>();
     }
 
     public void Loadscene(string sceneID)
@@ -106,13 +106,13 @@ public class cutscene : MonoBehaviour
         midGameUI.SetActive(true);
     }
 
-    private LoadingVolume LoadingVolume;
+    private LoadingVolume loadingVolume;
     
     public float transitionTime =1f;
 
     public void DoTheSceneTransition()
     {
-        LoadingVolume.TransitionScene();
+        loadingVolume.TransitionScene();
     }
 
 }
