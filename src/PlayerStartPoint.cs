@@ -5,25 +5,24 @@ using UnityEngine.SceneManagement;
 /// Places the shared player rig at this spawn point when the level starts.
 /// </summary>
 public class PlayerStartPoint : MonoBehaviour {
-    private Transform scriptableObjectPlayerSystemTransform;
+    private Transform playerTrackerTransform;
     private CharacterController loadingPlayerController;
-    private Vector3 prefabPositionCorrection;
-    private Vector3 playerStartPrefabPositionCorrection;
+    private Vector3 spawnPosition;
     private Scene sceneOfThis;
     // Start is called before the first frame update
     void Start(){
         
 
         sceneOfThis = gameObject.scene;
-        playerStartPrefabPositionCorrection = transform.position;
+        spawnPosition = transform.position;
 
         // The spawn height is forced to 2 regardless of where the point was placed, except in the
         // scene named below, which uses a fixed position.
-        playerStartPrefabPositionCorrection.y = 2.0f;
+        spawnPosition.y = 2.0f;
         if (sceneOfThis.name == "Shenandoah_Boss") {
-            playerStartPrefabPositionCorrection = new Vector3(-2.41f, -0.32f, 0f);
+            spawnPosition = new Vector3(-2.41f, -0.32f, 0f);
         }
-        transform.position = playerStartPrefabPositionCorrection;
+        transform.position = spawnPosition;
         
         
         if (GameObject.FindGameObjectWithTag("p1")) {
@@ -49,9 +48,8 @@ public class PlayerStartPoint : MonoBehaviour {
         
         // Players sit under the tracker object, so moving it moves every player at once.
         if(GameObject.Find("Player Tracker Cam") != null){
-            prefabPositionCorrection = transform.position;
-            scriptableObjectPlayerSystemTransform = GameObject.Find("Player Tracker Cam").transform;
-            scriptableObjectPlayerSystemTransform.position = prefabPositionCorrection;
+            playerTrackerTransform = GameObject.Find("Player Tracker Cam").transform;
+            playerTrackerTransform.position = transform.position;
         }
         
 
